@@ -1,0 +1,1086 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+using CaldaNix.Internal.XDR;
+using System.Net;
+using CaldaNix.Internal.XDR.Translator;
+
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class AnsGetProfileOnlineList : IMessage
+{
+  /// <summary>
+  /// This identifier is written big-endian ahead of the body when the message is sent on its own.
+  /// Load rejects any stream whose first four bytes do not match it.
+  /// </summary>
+  public const int nMsgID = 154638890;
+
+  /// <summary>
+  /// When this is true, Save writes no identifier and Load reads none. The writer and the reader
+  /// must use the same setting, or every later field is read four bytes out of place.
+  /// </summary>
+  bool bSubMessageFlag;
+
+  public AnsHeader header = new AnsHeader();
+  public List<long> memberNoList = new List<long>();
+  public Dictionary<long, ProfileOnline> profileMap = new Dictionary<long, ProfileOnline>();
+
+  public AnsGetProfileOnlineList()
+  {
+    bSubMessageFlag = false;
+  }
+
+  /// <summary>
+  /// Field order here defines the wire layout and must match Load exactly: header, list count and
+  /// members, then map count and key/value pairs. Counts are 32-bit big-endian.
+  /// </summary>
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveMessage(stream, header);
+
+    stream.Write(IPAddress.HostToNetworkOrder(memberNoList.Count));
+    foreach (long val in memberNoList)
+    {
+      Serializer.SaveLong(stream, val);
+    }
+
+    stream.Write(IPAddress.HostToNetworkOrder(profileMap.Count));
+    foreach (KeyValuePair<long, ProfileOnline> pair in profileMap)
+    {
+      Serializer.SaveLong(stream, pair.Key);
+      Serializer.SaveMessage(stream, pair.Value);
+    }
+
+  }
+
+  /// <summary>
+  /// Reads fields in the same order Save writes them. Both collections are cleared first, so a
+  /// reused instance holds only this reply's data.
+  /// </summary>
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (AnsGetProfileOnlineList.nMsgID != nMsgID2)
+        throw new XDRException("AnsGetProfileOnlineList.Load() - Invalid message identifier");
+    }
+
+    Serializer.LoadMessage(stream, header);
+
+    memberNoList.Clear();
+    // A zero or negative count leaves the list empty, because the loop body never runs.
+    Int32 cnt1 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+    for (int i = 0; i < cnt1; i++)
+    {
+      long val;
+      val = Serializer.LoadLong(stream);
+      memberNoList.Add(val);
+    }
+
+    profileMap.Clear();
+    // The key is read before its value, matching Save.
+    Int32 cnt2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+    for (int i = 0; i < cnt2; i++)
+    {
+      long key;
+      key = Serializer.LoadLong(stream);
+
+      ProfileOnline val;
+      val = new ProfileOnline();
+      Serializer.LoadMessage(stream, val);
+
+      // Dictionary.Add throws ArgumentException if the stream repeats a key. Loading stops there,
+      // with the map partly filled.
+      profileMap.Add(key, val);
+    }
+
+  }
+
+  /// <summary>
+  /// Callers set this before Save or Load; it cannot be changed partway through a message.
+  /// </summary>
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class AnsHeader : IMessage
+{
+  /// <summary>
+  /// Every reply below starts with this header. Its transactionId and status are what
+  /// CheckServerResponse examines.
+  /// </summary>
+  public const int nMsgID = 238343722;
+
+  bool bSubMessageFlag;
+
+  public long transactionId;
+  public int status;
+  public string reserved;
+
+  public AnsHeader()
+  {
+    bSubMessageFlag = false;
+  }
+
+  /// <summary>
+  /// The layout is transactionId (long), then status (int), then reserved (UTF-8 string). Changing
+  /// this order breaks every reply that embeds the header.
+  /// </summary>
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveLong(stream, transactionId);
+    Serializer.SaveInt(stream, status);
+    Serializer.SaveString(stream, reserved, "utf-8");
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (AnsHeader.nMsgID != nMsgID2)
+        throw new XDRException("AnsHeader.Load() - Invalid message identifier");
+    }
+
+    transactionId = Serializer.LoadLong(stream);
+    status = Serializer.LoadInt(stream);
+    reserved = Serializer.LoadString(stream, "utf-8");
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+/// <summary>
+/// Body order is header, member data, token, returnMessage, reserved. Load must mirror Save.
+/// </summary>
+public sealed class AnsNeoGuestLogin : IMessage
+{
+  // Neo의 게스트로그인 응답 메세지
+  public const int nMsgID = 48000970;
+
+  bool bSubMessageFlag;
+
+  public AnsHeader header = new AnsHeader();
+  public NeoLoginAnsMemberData memberData = new NeoLoginAnsMemberData();
+  public string token;
+  public string returnMessage;
+  public string reserved;
+
+  public AnsNeoGuestLogin()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveMessage(stream, header);
+    Serializer.SaveMessage(stream, memberData);
+    Serializer.SaveString(stream, token, "utf-8");
+    Serializer.SaveString(stream, returnMessage, "utf-8");
+    Serializer.SaveString(stream, reserved, "utf-8");
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (AnsNeoGuestLogin.nMsgID != nMsgID2)
+        throw new XDRException("AnsNeoGuestLogin.Load() - Invalid message identifier");
+    }
+
+    Serializer.LoadMessage(stream, header);
+    Serializer.LoadMessage(stream, memberData);
+    token = Serializer.LoadString(stream, "utf-8");
+    returnMessage = Serializer.LoadString(stream, "utf-8");
+    reserved = Serializer.LoadString(stream, "utf-8");
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class AnsSetBirthDate : IMessage
+{
+  public const int nMsgID = 4866938;
+
+  bool bSubMessageFlag;
+
+  public AnsHeader header = new AnsHeader();
+  /// <summary>
+  /// Sent after the header, so the layout is header followed by age.
+  /// </summary>
+  public int age;
+
+  public AnsSetBirthDate()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveMessage(stream, header);
+    Serializer.SaveInt(stream, age);
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (AnsSetBirthDate.nMsgID != nMsgID2)
+        throw new XDRException("AnsSetBirthDate.Load() - Invalid message identifier");
+    }
+
+    Serializer.LoadMessage(stream, header);
+    age = Serializer.LoadInt(stream);
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class AnsSetGender : IMessage
+{
+  public const int nMsgID = 124621098;
+
+  bool bSubMessageFlag;
+
+  public AnsHeader header = new AnsHeader();
+
+  public AnsSetGender()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveMessage(stream, header);
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (AnsSetGender.nMsgID != nMsgID2)
+        throw new XDRException("AnsSetGender.Load() - Invalid message identifier");
+    }
+
+    Serializer.LoadMessage(stream, header);
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class AnsSetNickname : IMessage
+{
+  public const int nMsgID = 221192234;
+
+  bool bSubMessageFlag;
+
+  public AnsHeader header = new AnsHeader();
+
+  public AnsSetNickname()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveMessage(stream, header);
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (AnsSetNickname.nMsgID != nMsgID2)
+        throw new XDRException("AnsSetNickname.Load() - Invalid message identifier");
+    }
+
+    Serializer.LoadMessage(stream, header);
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class AnsSetTodayWord : IMessage
+{
+  public const int nMsgID = 169898;
+
+  bool bSubMessageFlag;
+
+  public AnsHeader header = new AnsHeader();
+
+  public AnsSetTodayWord()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveMessage(stream, header);
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (AnsSetTodayWord.nMsgID != nMsgID2)
+        throw new XDRException("AnsSetTodayWord.Load() - Invalid message identifier");
+    }
+
+    Serializer.LoadMessage(stream, header);
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class AnsToastGuestLogin : IMessage
+{
+  // Toast 게스트로그인 응답 메세지
+  public const int nMsgID = 68008890;
+
+  bool bSubMessageFlag;
+
+  public AnsHeader header = new AnsHeader();
+  public ToastLoginAnsMemberData memberData = new ToastLoginAnsMemberData();
+  public string token;
+  public string returnMessage;
+  public string reserved;
+
+  public AnsToastGuestLogin()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveMessage(stream, header);
+    Serializer.SaveMessage(stream, memberData);
+    Serializer.SaveString(stream, token, "utf-8");
+    Serializer.SaveString(stream, returnMessage, "utf-8");
+    Serializer.SaveString(stream, reserved, "utf-8");
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (AnsToastGuestLogin.nMsgID != nMsgID2)
+        throw new XDRException("AnsToastGuestLogin.Load() - Invalid message identifier");
+    }
+
+    Serializer.LoadMessage(stream, header);
+    Serializer.LoadMessage(stream, memberData);
+    token = Serializer.LoadString(stream, "utf-8");
+    returnMessage = Serializer.LoadString(stream, "utf-8");
+    reserved = Serializer.LoadString(stream, "utf-8");
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+/// <summary>
+/// This reply differs from the guest replies only by oAuthAccessToken, which sits between token and
+/// returnMessage. Keep that position on both sides.
+/// </summary>
+public sealed class AnsToastLoginByOAuth : IMessage
+{
+  // Toast의 외부인증 로그인 응답 메세지
+  public const int nMsgID = 209601722;
+
+  bool bSubMessageFlag;
+
+  public AnsHeader header = new AnsHeader();
+  public ToastLoginAnsMemberData memberData = new ToastLoginAnsMemberData();
+  public string token;
+  public string oAuthAccessToken;
+  public string returnMessage;
+  public string reserved;
+
+  public AnsToastLoginByOAuth()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveMessage(stream, header);
+    Serializer.SaveMessage(stream, memberData);
+    Serializer.SaveString(stream, token, "utf-8");
+    Serializer.SaveString(stream, oAuthAccessToken, "utf-8");
+    Serializer.SaveString(stream, returnMessage, "utf-8");
+    Serializer.SaveString(stream, reserved, "utf-8");
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (AnsToastLoginByOAuth.nMsgID != nMsgID2)
+        throw new XDRException("AnsToastLoginByOAuth.Load() - Invalid message identifier");
+    }
+
+    Serializer.LoadMessage(stream, header);
+    Serializer.LoadMessage(stream, memberData);
+    token = Serializer.LoadString(stream, "utf-8");
+    oAuthAccessToken = Serializer.LoadString(stream, "utf-8");
+    returnMessage = Serializer.LoadString(stream, "utf-8");
+    reserved = Serializer.LoadString(stream, "utf-8");
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class AnsToastLogout : IMessage
+{
+  public const int nMsgID = 120897802;
+
+  bool bSubMessageFlag;
+
+  public AnsHeader header = new AnsHeader();
+  public string returnMessage;
+
+  public AnsToastLogout()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveMessage(stream, header);
+    Serializer.SaveString(stream, returnMessage, "utf-8");
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (AnsToastLogout.nMsgID != nMsgID2)
+        throw new XDRException("AnsToastLogout.Load() - Invalid message identifier");
+    }
+
+    Serializer.LoadMessage(stream, header);
+    returnMessage = Serializer.LoadString(stream, "utf-8");
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+/// <summary>
+/// Builds login and logout requests and reads their replies. The transaction ID, game number and
+/// member number given to the constructor are copied into every request header and are used to
+/// match replies.
+/// </summary>
+internal class AuthMessage : Message
+{
+  public AuthMessage(long transactionID, int gameNo, long memberNo) : base()
+  {
+    TransactionId = transactionID;
+    GameNo = gameNo;
+    PlayerMemberNo = memberNo;
+  }
+
+  /// <summary>
+  /// The match on GetType is exact, so a subclass of either data type is left untouched. GetType on
+  /// a null reference throws NullReferenceException, so the field must already hold an instance.
+  /// </summary>
+  void SetOAuthData<T>(ref T oauthData, string appId, string appSecret, string token)
+  {
+    if (oauthData.GetType() == typeof(CaldaNix.Internal.Protocol.NeoLoginReqOAuthData))
+    {
+      var data = oauthData as CaldaNix.Internal.Protocol.NeoLoginReqOAuthData;
+      data.consumerKey = appId;
+      data.consumerKeySecret = appSecret;
+      data.token = token;
+    }
+    else if (oauthData.GetType() == typeof(CaldaNix.Internal.Protocol.ToastLoginReqOAuthData))
+    {
+      var data = oauthData as CaldaNix.Internal.Protocol.ToastLoginReqOAuthData;
+      data.consumerKey = appId;
+      data.consumerKeySecret = appSecret;
+      data.token = token;
+    }
+  }
+
+  /// <summary>
+  /// Copies device, locale and version details from OrangeGameInfo. As with SetOAuthData, only the
+  /// two exact types are filled and anything else is ignored.
+  /// </summary>
+  void SetBiData<T>(ref T biData)
+  {
+    if (biData.GetType() == typeof(CaldaNix.Internal.Protocol.NeoLoginReqBiData))
+    {
+      var data = biData as CaldaNix.Internal.Protocol.NeoLoginReqBiData;
+      data.clientIP = OrangeGameInfo.LocalIpAddress;
+      data.countryCode = OrangeGameInfo.CountryCode;
+      data.gameClientVersion = OrangeGameInfo.GameVersion;
+      data.osNo = OrangeGameInfo.OSType;
+      data.marketCode = OrangeGameInfo.MarketCode;
+      data.gameUUID = OrangeGameInfo.ClientUdid;
+    }
+    else if (biData.GetType() == typeof(CaldaNix.Internal.Protocol.ToastLoginReqBiData))
+    {
+      var data = biData as CaldaNix.Internal.Protocol.ToastLoginReqBiData;
+      data.clientIP = OrangeGameInfo.LocalIpAddress;
+      data.countryCode = OrangeGameInfo.CountryCode;
+      data.gameClientVersion = OrangeGameInfo.GameVersion;
+      data.osNo = OrangeGameInfo.OSType;
+      data.marketCode = OrangeGameInfo.MarketCode;
+      data.gameUUID = OrangeGameInfo.ClientUdid;
+    }
+  }
+
+  public byte[] MakeReqNeoGuestLogin(string serviceDomain, string clientId, string clientUuid)
+  {
+    var req = new CaldaNix.Internal.Protocol.ReqNeoGuestLogin();
+
+    // The header is filled before the body fields. It picks up the transaction ID that the reply
+    // check later compares against.
+    SetReqHeader(ref req.header);
+    SetBiData<CaldaNix.Internal.Protocol.NeoLoginReqBiData>(ref req.biData);
+
+    req.serviceDomain = serviceDomain;
+    req.clientID = clientId;
+    req.gameNo = GameNo;
+    req.endpoint = "client";
+    req.clientUUID = clientUuid;
+
+    return Serialize(req);
+  }
+
+  /// <summary>
+  /// The ref outputs are assigned only when the reply passes CheckServerResponse. On a mismatch or
+  /// a server error they keep the caller's values.
+  /// </summary>
+  public OrangeResult CheckAnsNeoGuestLogin(byte[] resBytes, ref long memberNo,
+                                             ref string nickname, ref string photoURL, ref string thumbnailURL, ref string token)
+  {
+    var res = Deserialize<CaldaNix.Internal.Protocol.AnsNeoGuestLogin>(resBytes);
+    var result = CheckServerResponse(res.header);
+    if (result.IsSuccess())
+    {
+      token = res.token;
+      memberNo = res.memberData.memberNo;
+      nickname = res.memberData.nickname;
+      photoURL = res.memberData.photoURL;
+      thumbnailURL = res.memberData.thumbnailURL;
+    }
+
+    return result;
+  }
+
+  public byte[] MakeReqToastGuestLogin(string serviceDomain, string clientId, string oAuthProvider, string clientUuid)
+  {
+    var req = new CaldaNix.Internal.Protocol.ReqToastGuestLogin();
+
+    SetReqHeader(ref req.header);
+    SetBiData<CaldaNix.Internal.Protocol.ToastLoginReqBiData>(ref req.biData);
+
+    req.serviceDomain = serviceDomain;
+    req.clientID = clientId;
+    req.gameNo = GameNo;
+    req.endpoint = "client";
+    req.oAuthProvider = oAuthProvider;
+    req.clientUUID = clientUuid;
+
+    return Serialize(req);
+  }
+
+  public OrangeResult CheckAnsToastGuestLogin(byte[] resBytes, ref long memberNo,
+                                               ref string nickname, ref string photoURL, ref string thumbnailURL, ref string token)
+  {
+    var res = Deserialize<CaldaNix.Internal.Protocol.AnsToastGuestLogin>(resBytes);
+    var result = CheckServerResponse(res.header);
+    if (result.IsSuccess())
+    {
+      token = res.token;
+      memberNo = res.memberData.memberNo;
+      nickname = res.memberData.nickname;
+      photoURL = res.memberData.photoURL;
+      thumbnailURL = res.memberData.thumbnailURL;
+    }
+
+    return result;
+  }
+
+  public byte[] MakeReqToastLogin(string appId, string appSecret, string oAuthAccessToken, string serviceDomain, string clientId, string oAuthProvider)
+  {
+    // Only the OAuth login sets OAuth data. The guest login requests carry bi data alone.
+    var req = new CaldaNix.Internal.Protocol.ReqToastLoginByOAuth();
+
+    SetReqHeader(ref req.header);
+    SetOAuthData<CaldaNix.Internal.Protocol.ToastLoginReqOAuthData>(ref req.oAuthData, appId, appSecret, oAuthAccessToken);
+    SetBiData<CaldaNix.Internal.Protocol.ToastLoginReqBiData>(ref req.biData);
+
+    req.serviceDomain = serviceDomain;
+    req.clientID = clientId;
+    req.gameNo = GameNo;
+    req.endpoint = "client";
+    req.oAuthProvider = oAuthProvider;
+
+    return Serialize(req);
+  }
+
+  /// <summary>
+  /// This reads AnsToastLoginByOAuth, but oAuthAccessToken is not copied to the caller.
+  /// </summary>
+  public OrangeResult CheckAnsToastLogin(byte[] resBytes, ref long memberNo,
+                                          ref string nickname, ref string photoURL, ref string thumbnailURL, ref string token)
+  {
+    var res = Deserialize<CaldaNix.Internal.Protocol.AnsToastLoginByOAuth>(resBytes);
+    var result = CheckServerResponse(res.header);
+    if (result.IsSuccess())
+    {
+      token = res.token;
+      memberNo = res.memberData.memberNo;
+      nickname = res.memberData.nickname;
+      photoURL = res.memberData.photoURL;
+      thumbnailURL = res.memberData.thumbnailURL;
+    }
+
+    return result;
+  }
+
+  public byte[] MakeReqToastLogout(string serviceDomain, string clientId, string token)
+  {
+    var req = new CaldaNix.Internal.Protocol.ReqToastLogout();
+
+    SetReqHeader(ref req.header);
+    SetBiData<CaldaNix.Internal.Protocol.ToastLoginReqBiData>(ref req.biData);
+
+    req.serviceDomain = serviceDomain;
+    req.clientID = clientId;
+    req.token = token;
+
+    return Serialize(req);
+  }
+
+  /// <summary>
+  /// The reply carries only the result. returnMessage is read but not returned.
+  /// </summary>
+  public OrangeResult CheckAnsToastLogout(byte[] resBytes)
+  {
+    var res = Deserialize<CaldaNix.Internal.Protocol.AnsToastLogout>(resBytes);
+    var result = CheckServerResponse(res.header);
+
+    return result;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+/// <summary>
+/// Builds heartbeat requests. It uses the same header values as the other requests, but has no
+/// reply check here.
+/// </summary>
+internal class HeartbeatMessage : Message
+{
+  public HeartbeatMessage(long transactionID, int gameNo, long memberNo) : base()
+  {
+    TransactionId = transactionID;
+    GameNo = gameNo;
+    PlayerMemberNo = memberNo;
+  }
+
+  public byte[] MakeReqHeartbeat(int osType, string gameVersion, string sdkVersion)
+  {
+    var req = new CaldaNix.Internal.Protocol.ReqHeartBeat2();
+
+    SetReqHeader(ref req.header);
+    // The device and version details go as a JSON string here rather than as a bi data block.
+    req.extraDataInfo = JsonSerializer.SerializeJSONBIData(osType, gameVersion, sdkVersion);
+
+    return Serialize(req);
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+/// <summary>
+/// Layout is idpCode, idpId, expose (boolean), reserved. Load must mirror Save.
+/// </summary>
+public sealed class IdpInfo : IMessage
+{
+  public const int nMsgID = 91724554;
+
+  bool bSubMessageFlag;
+
+  public string idpCode;
+  public string idpId;
+  public bool expose;
+  public string reserved;
+
+  public IdpInfo()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveString(stream, idpCode, "utf-8");
+    Serializer.SaveString(stream, idpId, "utf-8");
+    Serializer.SaveBoolean(stream, expose);
+    Serializer.SaveString(stream, reserved, "utf-8");
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (IdpInfo.nMsgID != nMsgID2)
+        throw new XDRException("IdpInfo.Load() - Invalid message identifier");
+    }
+
+    idpCode = Serializer.LoadString(stream, "utf-8");
+    idpId = Serializer.LoadString(stream, "utf-8");
+    expose = Serializer.LoadBoolean(stream);
+    reserved = Serializer.LoadString(stream, "utf-8");
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+/// <summary>
+/// The launch-info request has no ReqHeader. Only the transaction ID links the reply to the
+/// request.
+/// </summary>
+internal class LaunchingMessage : Message
+{
+  public LaunchingMessage(long transactionID) : base()
+  {
+    TransactionId = transactionID;
+  }
+
+  public byte[] MakeReqLoadLaunchingInfo(string reqInfo)
+  {
+    var req = new CaldaNix.Internal.Protocol.ReqGetLaunchingInfo();
+
+    req.transactionId = TransactionId;
+    req.reqInfo = reqInfo;
+
+    return Serialize(req);
+  }
+
+  public OrangeResult CheckAnsLoadLaunchingInfo(byte[] resBytes, ref string response)
+  {
+    var res = Deserialize<CaldaNix.Internal.Protocol.AnsGetLaunchingInfo>(resBytes);
+    // Only the transaction ID is checked here, as this reply has no status field to test. Any
+    // matching reply counts as success.
+    if (TransactionId != res.transactionId)
+    {
+      return new OrangeResult(OrangeResult.InternalErrorCode.TRANSACTION_ID_NOT_MATCH);
+    }
+
+    response = res.ansInfo;
+    return new OrangeResult(OrangeResult.InternalErrorCode.SUCCESS);
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+internal class Message
+{
+  #region Properties
+
+  protected long TransactionId
+  {
+    get;
+    set;
+  }
+
+  protected int GameNo
+  {
+    get;
+    set;
+  }
+
+  protected long PlayerMemberNo
+  {
+    get;
+    set;
+  }
+
+  #endregion
+
+  /// <summary>
+  /// A status of 0 is the only server status treated as success.
+  /// </summary>
+  protected readonly int RESULT_SUCCESS_SERVER_RESPONSE = 0;
+
+  protected Message()
+  {
+
+  }
+
+  /// <summary>
+  /// Formats the local UTC offset as "UTC±hh:mm". TimeSpan.ToString gives "09:00:00" for +9 hours,
+  /// which becomes "UTC+09:00". It gives "-05:00:00" for -5 hours, which becomes "UTC-05:00", and
+  /// "05:30:00" becomes "UTC+05:30".
+  /// </summary>
+  string GetUTCOffset()
+  {
+    System.TimeZone currTZ = System.TimeZone.CurrentTimeZone;
+    DateTime now = DateTime.Now;
+    TimeSpan offset = currTZ.GetUtcOffset(now);
+
+    var tmp = offset.ToString().Split(':');
+    string hour = "+00";
+    string min = "00";
+
+    // If the string does not split into at least three parts, the result falls back to
+    // "UTC+00:00".
+    if (tmp.Length > 2)
+    {
+      // A two-character hour has no sign and so is positive, which is why "+" is added. A
+      // three-character hour already starts with "-".
+      if (tmp[0].Length == 2)
+        hour = "+" + tmp[0];
+      else if (tmp[0].Length == 3)
+        hour = tmp[0];
+      if (tmp[1].Length == 2)
+        min = tmp[1];
+
+    }
+
+    var formatString = "UTC{0}:{1}";
+    return String.Format(formatString, hour, min);
+  }
+
+  string GetTimeZoneJSONFormat()
+  {
+    // This builds {"timezone":"UTC+09:00"}, which is sent in the header's reserved field.
+    return "{\"timezone\":\"" + GetUTCOffset() + "\"}";
+  }
+
+  /// <summary>
+  /// The version is fixed at 1.3, protocol 2, and authTicket is always empty. Every request that
+  /// calls this carries the same transaction ID that CheckServerResponse later expects.
+  /// </summary>
+  protected void SetReqHeader(ref CaldaNix.Internal.Protocol.ReqHeader req)
+  {
+    req.verMajor = 1;
+    req.verMinor = 3;
+    req.verProtocol = 2;
+    req.osNo = OrangeGameInfo.OSType;
+    req.gameNo = GameNo;
+    req.transactionId = TransactionId;
+    req.memberNo = PlayerMemberNo;
+    req.authTicket = "";
+    req.reserved = GetTimeZoneJSONFormat();
+  }
+
+  /// <summary>
+  /// The transaction ID is checked before the status. A reply to a different request is therefore
+  /// reported as TRANSACTION_ID_NOT_MATCH, whatever its status. A nonzero status is passed on to
+  /// the caller inside the result.
+  /// </summary>
+  protected OrangeResult CheckServerResponse(CaldaNix.Internal.Protocol.AnsHeader ans)
+  {
+    if (TransactionId != ans.transactionId)
+    {
+      OrangeLog.Debug(String.Format("The transaction ID is different. Req ID :{0}, Ans ID :{1}", TransactionId, ans.transactionId));
+      return new OrangeResult(OrangeResult.InternalErrorCode.TRANSACTION_ID_NOT_MATCH);
+    }
+    if (ans.status != RESULT_SUCCESS_SERVER_RESPONSE)
+    {
+      OrangeLog.Debug(String.Format("Server response failure. Server error code : {0}", ans.status));
+      return new OrangeResult(OrangeResult.InternalErrorCode.SERVER_RESPONSE_FAILURE, null, ans.status);
+    }
+
+    return new OrangeResult(OrangeResult.InternalErrorCode.SUCCESS);
+  }
+
+  /// <summary>
+  /// The message writes its own identifier unless its sub-message flag is set.
+  /// </summary>
+  protected byte[] Serialize(IMessage req)
+  {
+    MemoryStream reqStream = new MemoryStream();
+    BinaryWriter reqWriter = new BinaryWriter(reqStream);
+
+    req.Save(reqWriter);
+
+    return reqStream.GetBuffer();
+  }
+
+  /// <summary>
+  /// Load throws XDRException when the leading identifier does not match T. A null response throws
+  /// before any reading starts.
+  /// </summary>
+  protected T Deserialize<T>(byte[] response) where T : IMessage, new()
+  {
+    T res = new T();
+    MemoryStream resStream = new MemoryStream(response, 0, response.Length);
+    BinaryReader resReader = new BinaryReader(resStream);
+
+    res.Load(resReader);
+
+    return res;
+  }
+}
+}
