@@ -7,6 +7,16 @@ using CaldaNix.Internal;
 /// </summary>
 public class OrangeResult
 {
+	/// <summary>
+	/// Codes of the wire layer. The values are ResultCode's.
+	/// </summary>
+	public class InternalErrorCode
+	{
+		public const int SUCCESS                  = (int)ResultCode.RESULT_SUCCESS;
+		public const int SERVER_RESPONSE_FAILURE  = (int)ResultCode.RESULT_SERVER_ERROR;
+		public const int TRANSACTION_ID_NOT_MATCH = (int)ResultCode.RESULT_NOT_EQUAL_TRANSACTION_ID;
+	}
+
 	private int _resultCode;
 	private int _detailResultCode;
 	private string _resultMessage = "";

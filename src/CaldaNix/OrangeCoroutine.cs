@@ -17,9 +17,11 @@ namespace CaldaNix
 			// slot i is not skipped.
 			for(int i=0; i<coroutineList.Count; )
 			{
-				if(!coroutineList[i].MoveNext())
+				IEnumerator coroutine = coroutineList[i];
+				if(!coroutine.MoveNext())
 				{
-					coroutineList.RemoveAt(i);
+					// Removed by reference: MoveNext may itself have removed another coroutine.
+					coroutineList.Remove(coroutine);
 				}
 				else
 				{

@@ -428,7 +428,7 @@ namespace CaldaNix.Internal
         loggedInType = OrangeGameInfo.LoginType.ToString().ToLower();
 
         // Heartbeats start only after a successful login and run until StopHeartbeat.
-        var coroutine = Heartbeat.SendHeartbeat();
+        var coroutine = Heartbeat.running = Heartbeat.SendHeartbeat();
         OrangeCoroutine.AddCoroutine(coroutine);
       }
       else

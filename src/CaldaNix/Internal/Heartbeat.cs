@@ -7,6 +7,8 @@ namespace CaldaNix.Internal
 {
   internal class Heartbeat
   {
+    internal static IEnumerator running;
+
     /// <summary>
     /// Runs forever: it waits one interval, sends, and waits up to RequestTimeout for the reply.
     /// The reply content is ignored and only a timeout is logged.
@@ -47,7 +49,7 @@ namespace CaldaNix.Internal
 
     public static void StopHeartbeat()
     {
-      OrangeCoroutine.RemoveCoroutine(SendHeartbeat());
+      OrangeCoroutine.RemoveCoroutine(running);
     }
   }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using LitJson = Talvovik.LitJson;
 
 namespace CaldaNix.Internal
 {

@@ -146,8 +146,8 @@ namespace CaldaNix.Internal
             // The body is parsed only when the link finished with status 200.
             if(link.IsDone && link.Error == null)
             {
-                string outMsg;
-                result = packet.CheckAnsLoadLaunchingInfo(link.Bytes, out outMsg);
+                string outMsg = null;
+                result = packet.CheckAnsLoadLaunchingInfo(link.Bytes, ref outMsg);
                                 
                 if (result.IsSuccess())
                 {

@@ -5,7 +5,6 @@ using UnityEngine;
 namespace CaldaNix.Internal
 {
 	using Talvovik;
-	using Talvovik.Internal;
 	using CaldaNix.Internal.Network;
 	using CaldaNix.Internal.Protocol;
 

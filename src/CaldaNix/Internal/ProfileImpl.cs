@@ -6,7 +6,6 @@ using UnityEngine;
 namespace CaldaNix.Internal
 {
 	using Talvovik;
-	using Talvovik.Internal;
 	using CaldaNix.Internal.Network;
 	using CaldaNix.Internal.Protocol;
 	

@@ -1084,3 +1084,1323 @@ internal class Message
   }
 }
 }
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class NeoLoginAnsMemberData : IMessage
+{
+  public const int nMsgID = 24803769;
+
+  bool bSubMessageFlag;
+
+  public long memberNo;
+  public string nickname;
+  public string photoURL;
+  public string thumbnailURL;
+
+  public NeoLoginAnsMemberData()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveLong(stream, memberNo);
+    Serializer.SaveString(stream, nickname, "utf-8");
+    Serializer.SaveString(stream, photoURL, "utf-8");
+    Serializer.SaveString(stream, thumbnailURL, "utf-8");
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (NeoLoginAnsMemberData.nMsgID != nMsgID2)
+        throw new XDRException("NeoLoginAnsMemberData.Load() - Invalid message identifier");
+    }
+
+    memberNo = Serializer.LoadLong(stream);
+    nickname = Serializer.LoadString(stream, "utf-8");
+    photoURL = Serializer.LoadString(stream, "utf-8");
+    thumbnailURL = Serializer.LoadString(stream, "utf-8");
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class NeoLoginReqBiData : IMessage
+{
+  public const int nMsgID = 81892599;
+
+  bool bSubMessageFlag;
+
+  public string gameClientVersion;
+  public string marketCode;
+  public string clientIP;
+  public string countryCode;
+  public int osNo;
+  public string gameUUID;
+
+  public NeoLoginReqBiData()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveString(stream, gameClientVersion, "utf-8");
+    Serializer.SaveString(stream, marketCode, "utf-8");
+    Serializer.SaveString(stream, clientIP, "utf-8");
+    Serializer.SaveString(stream, countryCode, "utf-8");
+    Serializer.SaveInt(stream, osNo);
+    Serializer.SaveString(stream, gameUUID, "utf-8");
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (NeoLoginReqBiData.nMsgID != nMsgID2)
+        throw new XDRException("NeoLoginReqBiData.Load() - Invalid message identifier");
+    }
+
+    gameClientVersion = Serializer.LoadString(stream, "utf-8");
+    marketCode = Serializer.LoadString(stream, "utf-8");
+    clientIP = Serializer.LoadString(stream, "utf-8");
+    countryCode = Serializer.LoadString(stream, "utf-8");
+    osNo = Serializer.LoadInt(stream);
+    gameUUID = Serializer.LoadString(stream, "utf-8");
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class NeoLoginReqOAuthData : IMessage
+{
+  public const int nMsgID = 91946716;
+
+  bool bSubMessageFlag;
+
+  public string consumerKey;
+  public string consumerKeySecret;
+  public string token;
+
+  public NeoLoginReqOAuthData()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveString(stream, consumerKey, "utf-8");
+    Serializer.SaveString(stream, consumerKeySecret, "utf-8");
+    Serializer.SaveString(stream, token, "utf-8");
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (NeoLoginReqOAuthData.nMsgID != nMsgID2)
+        throw new XDRException("NeoLoginReqOAuthData.Load() - Invalid message identifier");
+    }
+
+    consumerKey = Serializer.LoadString(stream, "utf-8");
+    consumerKeySecret = Serializer.LoadString(stream, "utf-8");
+    token = Serializer.LoadString(stream, "utf-8");
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+/// <summary>
+/// Builds the signed-in player's own profile changes and reads their replies. Like AuthMessage, the
+/// constructor's values go into every request header and the reply must echo the transaction ID.
+/// </summary>
+internal class PlayerMessage : Message
+{
+  public PlayerMessage(long transactionID, int gameNo, long memberNo) : base()
+  {
+    TransactionId = transactionID;
+    GameNo = gameNo;
+    PlayerMemberNo = memberNo;
+  }
+
+  public byte[] MakeReqModifyNickname(string nickname)
+  {
+    var req = new CaldaNix.Internal.Protocol.ReqSetNickname();
+
+    SetReqHeader(ref req.header);
+    req.nickname = nickname;
+
+    return Serialize(req);
+  }
+
+  public OrangeResult CheckAnsModifyNickname(byte[] resBytes)
+  {
+    var res = Deserialize<CaldaNix.Internal.Protocol.AnsSetNickname>(resBytes);
+    return CheckServerResponse(res.header);
+  }
+
+  /// <summary>
+  /// birthDate is "YYYYMMDD".
+  /// </summary>
+  public byte[] MakeReqModifyAge(string birthDate)
+  {
+    var req = new CaldaNix.Internal.Protocol.ReqSetBirthDate();
+
+    SetReqHeader(ref req.header);
+    req.birthDate = birthDate;
+
+    return Serialize(req);
+  }
+
+  /// <summary>
+  /// age is the server's computed age, assigned only on success.
+  /// </summary>
+  public OrangeResult CheckAnsModifyAge(byte[] resBytes, ref int age)
+  {
+    var res = Deserialize<CaldaNix.Internal.Protocol.AnsSetBirthDate>(resBytes);
+    var result = CheckServerResponse(res.header);
+    if (result.IsSuccess())
+    {
+      age = res.age;
+    }
+
+    return result;
+  }
+
+  /// <summary>
+  /// The gender goes by its name, as AnsGetProfileDetail gives it back.
+  /// </summary>
+  public byte[] MakeReqModifyGender(Talvovik.GenderType gender)
+  {
+    var req = new CaldaNix.Internal.Protocol.ReqSetGender();
+
+    SetReqHeader(ref req.header);
+    req.gender = gender.ToString();
+
+    return Serialize(req);
+  }
+
+  public OrangeResult CheckAnsModifyGender(byte[] resBytes)
+  {
+    var res = Deserialize<CaldaNix.Internal.Protocol.AnsSetGender>(resBytes);
+    return CheckServerResponse(res.header);
+  }
+
+  public byte[] MakeReqModifyStatusMessage(string statusMessage)
+  {
+    var req = new CaldaNix.Internal.Protocol.ReqSetTodayWord();
+
+    SetReqHeader(ref req.header);
+    req.todayWord = statusMessage;
+
+    return Serialize(req);
+  }
+
+  public OrangeResult CheckAnsModifyStatusMessage(byte[] resBytes)
+  {
+    var res = Deserialize<CaldaNix.Internal.Protocol.AnsSetTodayWord>(resBytes);
+    return CheckServerResponse(res.header);
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class Profile : IMessage
+{
+  public const int nMsgID = 19502518;
+
+  bool bSubMessageFlag;
+
+  public long memberNo;
+  public string nickname;
+  public string photoURL;
+  public string thumbnailURL;
+
+  public Profile()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveLong(stream, memberNo);
+    Serializer.SaveString(stream, nickname, "utf-8");
+    Serializer.SaveString(stream, photoURL, "utf-8");
+    Serializer.SaveString(stream, thumbnailURL, "utf-8");
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (Profile.nMsgID != nMsgID2)
+        throw new XDRException("Profile.Load() - Invalid message identifier");
+    }
+
+    memberNo = Serializer.LoadLong(stream);
+    nickname = Serializer.LoadString(stream, "utf-8");
+    photoURL = Serializer.LoadString(stream, "utf-8");
+    thumbnailURL = Serializer.LoadString(stream, "utf-8");
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+/// <summary>
+/// Builds profile loads of other members and reads their replies, checked like AuthMessage's.
+/// </summary>
+internal class ProfileMessage : Message
+{
+  public ProfileMessage(long transactionID, int gameNo, long memberNo) : base()
+  {
+    TransactionId = transactionID;
+    GameNo = gameNo;
+    PlayerMemberNo = memberNo;
+  }
+
+  public byte[] MakeReqLoadProfile(List<long> memberNoList)
+  {
+    var req = new CaldaNix.Internal.Protocol.ReqGetProfileOnlineList();
+
+    SetReqHeader(ref req.header);
+    req.memberNoList.AddRange(memberNoList);
+
+    return Serialize(req);
+  }
+
+  /// <summary>
+  /// Adds this reply's profiles to profileDic, creating it when null, so the batches of one load
+  /// gather in one dictionary. Member numbers the server doesn't know are not in the reply.
+  /// </summary>
+  public OrangeResult CheckAnsLoadProfile(byte[] resBytes, ref Dictionary<long, Talvovik.ProfileInfo> profileDic)
+  {
+    var res = Deserialize<CaldaNix.Internal.Protocol.AnsGetProfileOnlineList>(resBytes);
+    var result = CheckServerResponse(res.header);
+    if (result.IsSuccess())
+    {
+      if (profileDic == null)
+      {
+        profileDic = new Dictionary<long, Talvovik.ProfileInfo>();
+      }
+
+      foreach (KeyValuePair<long, ProfileOnline> pair in res.profileMap)
+      {
+        var profile = new Talvovik.ProfileInfo();
+        profile.MemberNo = pair.Value.memberNo;
+        profile.Nickname = pair.Value.nickname;
+        profile.PhotoURL = pair.Value.photoURL;
+        profile.ThumbnailURL = pair.Value.thumbnailURL;
+        profileDic[pair.Key] = profile;
+      }
+    }
+
+    return result;
+  }
+
+  public byte[] MakeReqLoadDetailProfile(long memberNo)
+  {
+    var req = new CaldaNix.Internal.Protocol.ReqGetProfileDetail();
+
+    SetReqHeader(ref req.header);
+    req.memberNo = memberNo;
+
+    return Serialize(req);
+  }
+
+  /// <summary>
+  /// detailProfile is assigned only on success. A gender name the SDK doesn't know reads as NONE.
+  /// </summary>
+  public OrangeResult CheckAnsLoadDetailProfile(byte[] resBytes, ref Talvovik.DetailProfileInfo detailProfile)
+  {
+    var res = Deserialize<CaldaNix.Internal.Protocol.AnsGetProfileDetail>(resBytes);
+    var result = CheckServerResponse(res.header);
+    if (result.IsSuccess())
+    {
+      var gender = Talvovik.GenderType.NONE;
+      if (!String.IsNullOrEmpty(res.gender) && Enum.IsDefined(typeof(Talvovik.GenderType), res.gender))
+      {
+        gender = (Talvovik.GenderType)Enum.Parse(typeof(Talvovik.GenderType), res.gender);
+      }
+
+      detailProfile = new Talvovik.DetailProfileInfo();
+      detailProfile.MemberNo = res.profile.memberNo;
+      detailProfile.Nickname = res.profile.nickname;
+      detailProfile.PhotoURL = res.profile.photoURL;
+      detailProfile.ThumbnailURL = res.profile.thumbnailURL;
+      detailProfile.StatusMessage = res.todayWord;
+      detailProfile.Gender = gender;
+      detailProfile.Age = res.age;
+      detailProfile.Punishments = new List<Talvovik.PunishmentReasonType>();
+      foreach (PunishInfo punish in res.punishInfoList)
+      {
+        detailProfile.Punishments.Add((Talvovik.PunishmentReasonType)punish.punishType);
+      }
+    }
+
+    return result;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class ProfileOnline : IMessage
+{
+  public const int nMsgID = 236723604;
+
+  bool bSubMessageFlag;
+
+  public long memberNo;
+  public string nickname;
+  public string photoURL;
+  public string thumbnailURL;
+
+  public ProfileOnline()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveLong(stream, memberNo);
+    Serializer.SaveString(stream, nickname, "utf-8");
+    Serializer.SaveString(stream, photoURL, "utf-8");
+    Serializer.SaveString(stream, thumbnailURL, "utf-8");
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (ProfileOnline.nMsgID != nMsgID2)
+        throw new XDRException("ProfileOnline.Load() - Invalid message identifier");
+    }
+
+    memberNo = Serializer.LoadLong(stream);
+    nickname = Serializer.LoadString(stream, "utf-8");
+    photoURL = Serializer.LoadString(stream, "utf-8");
+    thumbnailURL = Serializer.LoadString(stream, "utf-8");
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class PunishInfo : IMessage
+{
+  public const int nMsgID = 10295075;
+
+  bool bSubMessageFlag;
+
+  public int punishType;
+
+  public PunishInfo()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveInt(stream, punishType);
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (PunishInfo.nMsgID != nMsgID2)
+        throw new XDRException("PunishInfo.Load() - Invalid message identifier");
+    }
+
+    punishType = Serializer.LoadInt(stream);
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class ReqGetLaunchingInfo : IMessage
+{
+  public const int nMsgID = 64139863;
+
+  bool bSubMessageFlag;
+
+  public long transactionId;
+  public string reqInfo;
+
+  public ReqGetLaunchingInfo()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveLong(stream, transactionId);
+    Serializer.SaveString(stream, reqInfo, "utf-8");
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (ReqGetLaunchingInfo.nMsgID != nMsgID2)
+        throw new XDRException("ReqGetLaunchingInfo.Load() - Invalid message identifier");
+    }
+
+    transactionId = Serializer.LoadLong(stream);
+    reqInfo = Serializer.LoadString(stream, "utf-8");
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class ReqGetProfileDetail : IMessage
+{
+  public const int nMsgID = 44392704;
+
+  bool bSubMessageFlag;
+
+  public ReqHeader header = new ReqHeader();
+  public long memberNo;
+
+  public ReqGetProfileDetail()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveMessage(stream, header);
+    Serializer.SaveLong(stream, memberNo);
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (ReqGetProfileDetail.nMsgID != nMsgID2)
+        throw new XDRException("ReqGetProfileDetail.Load() - Invalid message identifier");
+    }
+
+    Serializer.LoadMessage(stream, header);
+    memberNo = Serializer.LoadLong(stream);
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class ReqGetProfileOnlineList : IMessage
+{
+  public const int nMsgID = 184074835;
+
+  bool bSubMessageFlag;
+
+  public ReqHeader header = new ReqHeader();
+  public List<long> memberNoList = new List<long>();
+
+  public ReqGetProfileOnlineList()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveMessage(stream, header);
+    stream.Write(IPAddress.HostToNetworkOrder(memberNoList.Count));
+    foreach (long val in memberNoList)
+    {
+      Serializer.SaveLong(stream, val);
+    }
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (ReqGetProfileOnlineList.nMsgID != nMsgID2)
+        throw new XDRException("ReqGetProfileOnlineList.Load() - Invalid message identifier");
+    }
+
+    Serializer.LoadMessage(stream, header);
+    memberNoList.Clear();
+    Int32 cnt1 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+    for (int i = 0; i < cnt1; i++)
+    {
+      memberNoList.Add(Serializer.LoadLong(stream));
+    }
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class ReqHeader : IMessage
+{
+  public const int nMsgID = 21950785;
+
+  bool bSubMessageFlag;
+
+  public int verMajor;
+  public int verMinor;
+  public int verProtocol;
+  public int osNo;
+  public int gameNo;
+  public long transactionId;
+  public long memberNo;
+  public string authTicket;
+  public string reserved;
+
+  public ReqHeader()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveInt(stream, verMajor);
+    Serializer.SaveInt(stream, verMinor);
+    Serializer.SaveInt(stream, verProtocol);
+    Serializer.SaveInt(stream, osNo);
+    Serializer.SaveInt(stream, gameNo);
+    Serializer.SaveLong(stream, transactionId);
+    Serializer.SaveLong(stream, memberNo);
+    Serializer.SaveString(stream, authTicket, "utf-8");
+    Serializer.SaveString(stream, reserved, "utf-8");
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (ReqHeader.nMsgID != nMsgID2)
+        throw new XDRException("ReqHeader.Load() - Invalid message identifier");
+    }
+
+    verMajor = Serializer.LoadInt(stream);
+    verMinor = Serializer.LoadInt(stream);
+    verProtocol = Serializer.LoadInt(stream);
+    osNo = Serializer.LoadInt(stream);
+    gameNo = Serializer.LoadInt(stream);
+    transactionId = Serializer.LoadLong(stream);
+    memberNo = Serializer.LoadLong(stream);
+    authTicket = Serializer.LoadString(stream, "utf-8");
+    reserved = Serializer.LoadString(stream, "utf-8");
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class ReqHeartBeat2 : IMessage
+{
+  public const int nMsgID = 80455758;
+
+  bool bSubMessageFlag;
+
+  public ReqHeader header = new ReqHeader();
+  public string extraDataInfo;
+
+  public ReqHeartBeat2()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveMessage(stream, header);
+    Serializer.SaveString(stream, extraDataInfo, "utf-8");
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (ReqHeartBeat2.nMsgID != nMsgID2)
+        throw new XDRException("ReqHeartBeat2.Load() - Invalid message identifier");
+    }
+
+    Serializer.LoadMessage(stream, header);
+    extraDataInfo = Serializer.LoadString(stream, "utf-8");
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class ReqNeoGuestLogin : IMessage
+{
+  public const int nMsgID = 219192084;
+
+  bool bSubMessageFlag;
+
+  public ReqHeader header = new ReqHeader();
+  public NeoLoginReqBiData biData = new NeoLoginReqBiData();
+  public string serviceDomain;
+  public string clientID;
+  public int gameNo;
+  public string endpoint;
+  public string clientUUID;
+
+  public ReqNeoGuestLogin()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveMessage(stream, header);
+    Serializer.SaveMessage(stream, biData);
+    Serializer.SaveString(stream, serviceDomain, "utf-8");
+    Serializer.SaveString(stream, clientID, "utf-8");
+    Serializer.SaveInt(stream, gameNo);
+    Serializer.SaveString(stream, endpoint, "utf-8");
+    Serializer.SaveString(stream, clientUUID, "utf-8");
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (ReqNeoGuestLogin.nMsgID != nMsgID2)
+        throw new XDRException("ReqNeoGuestLogin.Load() - Invalid message identifier");
+    }
+
+    Serializer.LoadMessage(stream, header);
+    Serializer.LoadMessage(stream, biData);
+    serviceDomain = Serializer.LoadString(stream, "utf-8");
+    clientID = Serializer.LoadString(stream, "utf-8");
+    gameNo = Serializer.LoadInt(stream);
+    endpoint = Serializer.LoadString(stream, "utf-8");
+    clientUUID = Serializer.LoadString(stream, "utf-8");
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class ReqSetBirthDate : IMessage
+{
+  public const int nMsgID = 148966490;
+
+  bool bSubMessageFlag;
+
+  public ReqHeader header = new ReqHeader();
+  public string birthDate;
+
+  public ReqSetBirthDate()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveMessage(stream, header);
+    Serializer.SaveString(stream, birthDate, "utf-8");
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (ReqSetBirthDate.nMsgID != nMsgID2)
+        throw new XDRException("ReqSetBirthDate.Load() - Invalid message identifier");
+    }
+
+    Serializer.LoadMessage(stream, header);
+    birthDate = Serializer.LoadString(stream, "utf-8");
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class ReqSetGender : IMessage
+{
+  public const int nMsgID = 16479517;
+
+  bool bSubMessageFlag;
+
+  public ReqHeader header = new ReqHeader();
+  public string gender;
+
+  public ReqSetGender()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveMessage(stream, header);
+    Serializer.SaveString(stream, gender, "utf-8");
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (ReqSetGender.nMsgID != nMsgID2)
+        throw new XDRException("ReqSetGender.Load() - Invalid message identifier");
+    }
+
+    Serializer.LoadMessage(stream, header);
+    gender = Serializer.LoadString(stream, "utf-8");
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class ReqSetNickname : IMessage
+{
+  public const int nMsgID = 175006482;
+
+  bool bSubMessageFlag;
+
+  public ReqHeader header = new ReqHeader();
+  public string nickname;
+
+  public ReqSetNickname()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveMessage(stream, header);
+    Serializer.SaveString(stream, nickname, "utf-8");
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (ReqSetNickname.nMsgID != nMsgID2)
+        throw new XDRException("ReqSetNickname.Load() - Invalid message identifier");
+    }
+
+    Serializer.LoadMessage(stream, header);
+    nickname = Serializer.LoadString(stream, "utf-8");
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class ReqSetTodayWord : IMessage
+{
+  public const int nMsgID = 147348162;
+
+  bool bSubMessageFlag;
+
+  public ReqHeader header = new ReqHeader();
+  public string todayWord;
+
+  public ReqSetTodayWord()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveMessage(stream, header);
+    Serializer.SaveString(stream, todayWord, "utf-8");
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (ReqSetTodayWord.nMsgID != nMsgID2)
+        throw new XDRException("ReqSetTodayWord.Load() - Invalid message identifier");
+    }
+
+    Serializer.LoadMessage(stream, header);
+    todayWord = Serializer.LoadString(stream, "utf-8");
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class ReqToastGuestLogin : IMessage
+{
+  public const int nMsgID = 6847783;
+
+  bool bSubMessageFlag;
+
+  public ReqHeader header = new ReqHeader();
+  public ToastLoginReqBiData biData = new ToastLoginReqBiData();
+  public string serviceDomain;
+  public string clientID;
+  public int gameNo;
+  public string endpoint;
+  public string oAuthProvider;
+  public string clientUUID;
+
+  public ReqToastGuestLogin()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveMessage(stream, header);
+    Serializer.SaveMessage(stream, biData);
+    Serializer.SaveString(stream, serviceDomain, "utf-8");
+    Serializer.SaveString(stream, clientID, "utf-8");
+    Serializer.SaveInt(stream, gameNo);
+    Serializer.SaveString(stream, endpoint, "utf-8");
+    Serializer.SaveString(stream, oAuthProvider, "utf-8");
+    Serializer.SaveString(stream, clientUUID, "utf-8");
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (ReqToastGuestLogin.nMsgID != nMsgID2)
+        throw new XDRException("ReqToastGuestLogin.Load() - Invalid message identifier");
+    }
+
+    Serializer.LoadMessage(stream, header);
+    Serializer.LoadMessage(stream, biData);
+    serviceDomain = Serializer.LoadString(stream, "utf-8");
+    clientID = Serializer.LoadString(stream, "utf-8");
+    gameNo = Serializer.LoadInt(stream);
+    endpoint = Serializer.LoadString(stream, "utf-8");
+    oAuthProvider = Serializer.LoadString(stream, "utf-8");
+    clientUUID = Serializer.LoadString(stream, "utf-8");
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class ReqToastLoginByOAuth : IMessage
+{
+  public const int nMsgID = 31685259;
+
+  bool bSubMessageFlag;
+
+  public ReqHeader header = new ReqHeader();
+  public ToastLoginReqOAuthData oAuthData = new ToastLoginReqOAuthData();
+  public ToastLoginReqBiData biData = new ToastLoginReqBiData();
+  public string serviceDomain;
+  public string clientID;
+  public int gameNo;
+  public string endpoint;
+  public string oAuthProvider;
+
+  public ReqToastLoginByOAuth()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveMessage(stream, header);
+    Serializer.SaveMessage(stream, oAuthData);
+    Serializer.SaveMessage(stream, biData);
+    Serializer.SaveString(stream, serviceDomain, "utf-8");
+    Serializer.SaveString(stream, clientID, "utf-8");
+    Serializer.SaveInt(stream, gameNo);
+    Serializer.SaveString(stream, endpoint, "utf-8");
+    Serializer.SaveString(stream, oAuthProvider, "utf-8");
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (ReqToastLoginByOAuth.nMsgID != nMsgID2)
+        throw new XDRException("ReqToastLoginByOAuth.Load() - Invalid message identifier");
+    }
+
+    Serializer.LoadMessage(stream, header);
+    Serializer.LoadMessage(stream, oAuthData);
+    Serializer.LoadMessage(stream, biData);
+    serviceDomain = Serializer.LoadString(stream, "utf-8");
+    clientID = Serializer.LoadString(stream, "utf-8");
+    gameNo = Serializer.LoadInt(stream);
+    endpoint = Serializer.LoadString(stream, "utf-8");
+    oAuthProvider = Serializer.LoadString(stream, "utf-8");
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class ReqToastLogout : IMessage
+{
+  public const int nMsgID = 30711744;
+
+  bool bSubMessageFlag;
+
+  public ReqHeader header = new ReqHeader();
+  public ToastLoginReqBiData biData = new ToastLoginReqBiData();
+  public string serviceDomain;
+  public string clientID;
+  public string token;
+
+  public ReqToastLogout()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveMessage(stream, header);
+    Serializer.SaveMessage(stream, biData);
+    Serializer.SaveString(stream, serviceDomain, "utf-8");
+    Serializer.SaveString(stream, clientID, "utf-8");
+    Serializer.SaveString(stream, token, "utf-8");
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (ReqToastLogout.nMsgID != nMsgID2)
+        throw new XDRException("ReqToastLogout.Load() - Invalid message identifier");
+    }
+
+    Serializer.LoadMessage(stream, header);
+    Serializer.LoadMessage(stream, biData);
+    serviceDomain = Serializer.LoadString(stream, "utf-8");
+    clientID = Serializer.LoadString(stream, "utf-8");
+    token = Serializer.LoadString(stream, "utf-8");
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
+
+namespace CaldaNix.Internal.Protocol
+{
+public sealed class ToastLoginAnsMemberData : IMessage
+{
+  public const int nMsgID = 164881662;
+
+  bool bSubMessageFlag;
+
+  public long memberNo;
+  public string nickname;
+  public string photoURL;
+  public string thumbnailURL;
+
+  public ToastLoginAnsMemberData()
+  {
+    bSubMessageFlag = false;
+  }
+
+  public override void Save(BinaryWriter stream)
+  {
+    if (bSubMessageFlag == false)
+      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+
+    Serializer.SaveLong(stream, memberNo);
+    Serializer.SaveString(stream, nickname, "utf-8");
+    Serializer.SaveString(stream, photoURL, "utf-8");
+    Serializer.SaveString(stream, thumbnailURL, "utf-8");
+  }
+
+  public override void Load(BinaryReader stream)
+  {
+    if (bSubMessageFlag == false)
+    {
+      Int32 nMsgID2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+      if (ToastLoginAnsMemberData.nMsgID != nMsgID2)
+        throw new XDRException("ToastLoginAnsMemberData.Load() - Invalid message identifier");
+    }
+
+    memberNo = Serializer.LoadLong(stream);
+    nickname = Serializer.LoadString(stream, "utf-8");
+    photoURL = Serializer.LoadString(stream, "utf-8");
+    thumbnailURL = Serializer.LoadString(stream, "utf-8");
+  }
+
+  public override void SetSubMessageFlag(bool bSubMessageFlag)
+  {
+    this.bSubMessageFlag = bSubMessageFlag;
+  }
+
+  public override bool GetSubMessageFlag()
+  {
+    return bSubMessageFlag;
+  }
+}
+}
