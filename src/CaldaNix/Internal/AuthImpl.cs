@@ -428,6 +428,7 @@ namespace CaldaNix.Internal
         loggedInType = OrangeGameInfo.LoginType.ToString().ToLower();
 
         // Heartbeats start only after a successful login and run until StopHeartbeat.
+        Heartbeat.StopHeartbeat();
         var coroutine = Heartbeat.running = Heartbeat.SendHeartbeat();
         OrangeCoroutine.AddCoroutine(coroutine);
       }

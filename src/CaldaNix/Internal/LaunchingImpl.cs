@@ -162,7 +162,7 @@ namespace CaldaNix.Internal
                     }
                 }
             }
-            else if(null != link.Error)
+            else if(link.IsDone)
             {
                 result = new OrangeResult(OrangeErrorCode.NETWORK_ERROR, link.Error);
             }
