@@ -127,6 +127,8 @@ public class AuthTests
     [Fact]
     public void HeartbeatIsPushedEveryIntervalUntilLogout()
     {
+        // A second login replaces the first one's series.
+        Sdk.Login("heartbeat");
         Auth auth = Sdk.Login("heartbeat");
         int before = Sdk.Server.Heartbeats;
         Sdk.Frames(119, 1f);

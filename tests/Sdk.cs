@@ -61,10 +61,10 @@ static class Sdk
         return Call<OrangeResult>(done => start(result => done(result)));
     }
 
-    public static Auth Init(int gameNo = GameNo, string gameVersion = GameVersion, OrangeResult expected = null)
+    public static Auth Init()
     {
         var auth = new Auth();
-        auth.SetConfig(gameNo, "test", gameVersion, MarketType.GOOGLE, Server.Address, 1);
+        auth.SetConfig(GameNo, "test", GameVersion, MarketType.GOOGLE, Server.Address, 1);
         Assert.Equal(0, Call(auth.Init).Code);
         return auth;
     }

@@ -49,41 +49,22 @@ namespace PlatformStandIn
                 case ReqNeoGuestLogin.nMsgID:
                 {
                     var req = Read(new ReqNeoGuestLogin(), body);
-                    var ans = new AnsNeoGuestLogin();
-                    Member member = SignIn("guest:" + req.clientUUID);
-                    Fill(ans.header, req.header, 0);
-                    Fill(ans.memberData, member);
-                    ans.token = member.Token;
-                    return Write(ans);
+                    return SignIn(new AnsNeoGuestLogin(), req.header, "guest:" + req.clientUUID);
                 }
                 case ReqToastGuestLogin.nMsgID:
                 {
                     var req = Read(new ReqToastGuestLogin(), body);
-                    var ans = new AnsToastGuestLogin();
-                    Member member = SignIn("guest:" + req.clientUUID);
-                    Fill(ans.header, req.header, 0);
-                    Fill(ans.memberData, member);
-                    ans.token = member.Token;
-                    return Write(ans);
+                    return SignIn(new AnsToastGuestLogin(), req.header, "guest:" + req.clientUUID);
                 }
                 case ReqToastLoginByOAuth.nMsgID:
                 {
                     var req = Read(new ReqToastLoginByOAuth(), body);
-                    var ans = new AnsToastLoginByOAuth();
                     string account;
                     lock (sync)
                     {
                         accountsByToastToken.TryGetValue(req.oAuthData.token ?? "", out account);
                     }
-                    Fill(ans.header, req.header, account == null ? STATUS_REFUSED : 0);
-                    if (account != null)
-                    {
-                        Member member = SignIn(account);
-                        Fill(ans.memberData, member);
-                        ans.token = member.Token;
-                        ans.oAuthAccessToken = req.oAuthData.token;
-                    }
-                    return Write(ans);
+                    return SignIn(new AnsToastLoginByOAuth { oAuthAccessToken = req.oAuthData.token }, req.header, account);
                 }
                 case ReqToastLogout.nMsgID:
                 {
@@ -216,6 +197,21 @@ namespace PlatformStandIn
             memberData.nickname = member.Nickname;
             memberData.photoURL = Address + "hsp1_1/profiles/" + member.MemberNo + "/slots/1/photo";
             memberData.thumbnailURL = memberData.photoURL + "?thumbnail=true";
+        }
+
+        /// <summary>
+        /// Answers a sign-in as the account's member, or refuses it when there is no account.
+        /// </summary>
+        private byte[] SignIn(dynamic ans, ReqHeader header, string account)
+        {
+            Fill(ans.header, header, account == null ? STATUS_REFUSED : 0);
+            if (account != null)
+            {
+                Member member = SignIn(account);
+                Fill(ans.memberData, member);
+                ans.token = member.Token;
+            }
+            return Write(ans);
         }
 
         /// <summary>

@@ -105,7 +105,7 @@ namespace PlatformStandIn
                     new Thread(() => Serve(client)) { IsBackground = true }.Start();
                 }
             }
-            catch (SocketException)
+            catch (Exception)
             {
                 // Stopped.
             }
@@ -160,9 +160,9 @@ namespace PlatformStandIn
                         }
                     }
                 }
-                catch (IOException)
+                catch (Exception)
                 {
-                    // The client went away.
+                    // The client went away, or sent what the stand-in can't read: the connection ends.
                 }
             }
         }
