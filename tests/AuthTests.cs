@@ -30,13 +30,16 @@ public class AuthTests
         var auth = new Auth();
         auth.SetConfig(Sdk.GameNo, "test", Sdk.GameVersion, MarketType.GOOGLE, Sdk.Server.Address, 1);
         OrangeResult second = null;
+        OrangeResult third = null;
         OrangeResult first = Sdk.Call(done =>
         {
             auth.Init(done);
             auth.Init(result => second = result);
+            auth.Init(result => third = result);
         });
         Assert.Equal(ErrorCode.CLIENT_IN_PROGRESS, second.Code);
         Assert.Equal("Duplicated request.", second.Message);
+        Assert.Equal(ErrorCode.CLIENT_IN_PROGRESS, third.Code);
         Assert.True(first.IsSuccess());
     }
 
@@ -89,6 +92,19 @@ public class AuthTests
         Assert.Equal(memberNo, again.MemberNo);
         Assert.NotEqual(ticket, again.Ticket);
         Assert.NotEqual(memberNo, Sdk.Login("another-guest").MemberNo);
+
+        // Logins made while one is pending are turned away, each of them.
+        OrangeResult second = null;
+        OrangeResult third = null;
+        Assert.True(Sdk.Call(done =>
+        {
+            again.Login(LoginType.GUEST, done, null, "toast-guest");
+            again.Login(LoginType.GUEST, result => second = result, null, "another-guest");
+            again.Login(LoginType.GUEST, result => third = result, null, "another-guest");
+        }).IsSuccess());
+        Assert.Equal(ErrorCode.CLIENT_IN_PROGRESS, second.Code);
+        Assert.Equal(ErrorCode.CLIENT_IN_PROGRESS, third.Code);
+        Assert.Equal(memberNo, again.MemberNo);
     }
 
     [Fact]

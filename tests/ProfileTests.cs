@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using Talvovik;
 using Talvovik.Component;
 using UnityEngine;
@@ -68,6 +69,30 @@ public class ProfileTests
         Assert.Equal(GenderType.MALE, detail.Gender);
         Assert.Equal(player.GetPlayerProfile(PlayerInfoType.AGE), detail.Age.ToString());
         Assert.Equal(new[] { PunishmentReasonType.PHOTO }, detail.Punishments);
+
+        // A request waits for the one before it on the shared connection, even an unanswered one.
+        Sdk.Server.DropRequests = 1;
+        OrangeResult stalled = null;
+        profile.LoadDetailProfile(0, (answer, info) => stalled = answer);
+        Sdk.Frames(1, 0.001f);
+        for (int i = 0; i < 100 && Sdk.Server.DropRequests > 0; i++)
+        {
+            Thread.Sleep(20);
+        }
+        player.ModifyStatusMessage("Later", answer => { });
+        Sdk.Frames(1, 0.001f);
+        for (int i = 0; i < 100 && Sdk.Server.GetMember(auth.MemberNo).TodayWord == "Busy"; i++)
+        {
+            Thread.Sleep(20);
+        }
+        Assert.Equal("Busy", Sdk.Server.GetMember(auth.MemberNo).TodayWord);
+        Sdk.Frames(6, 1f);
+        Assert.Equal(ErrorCode.TIMEOUT, stalled.Code);
+        for (int i = 0; i < 100 && Sdk.Server.GetMember(auth.MemberNo).TodayWord == "Busy"; i++)
+        {
+            Thread.Sleep(20);
+        }
+        Assert.Equal("Later", Sdk.Server.GetMember(auth.MemberNo).TodayWord);
     }
 
     [Fact]

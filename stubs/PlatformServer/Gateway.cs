@@ -22,16 +22,10 @@ namespace PlatformStandIn
         public const int MAX_PROFILE_LIST = 500;
 
         /// <summary>
-        /// Null for a heartbeat push or a dropped request: those get no answer at all.
+        /// Null for a heartbeat push: it gets no answer at all.
         /// </summary>
         private byte[] Gateway(byte[] body)
         {
-            if (DropRequests > 0)
-            {
-                DropRequests--;
-                return null;
-            }
-
             int msgId = IPAddress.NetworkToHostOrder(BitConverter.ToInt32(body, 0));
             switch (msgId)
             {
@@ -174,7 +168,12 @@ namespace PlatformStandIn
 
         private static T Read<T>(T message, byte[] body) where T : IMessage
         {
-            message.Load(new BinaryReader(new MemoryStream(body)));
+            var stream = new MemoryStream(body);
+            message.Load(new BinaryReader(stream));
+            if (stream.Position != body.Length)
+            {
+                throw new XDRException("The body holds more than one message.");
+            }
             return message;
         }
 

@@ -50,7 +50,7 @@ namespace PlatformStandIn
         /// </summary>
         public Dictionary<int, string> Games = new Dictionary<int, string>();
         /// <summary>
-        /// How many of the next gateway requests to read and leave unanswered.
+        /// How many of the next requests to read and leave unanswered.
         /// </summary>
         public int DropRequests;
         public int Heartbeats;
@@ -202,6 +202,11 @@ namespace PlatformStandIn
         /// </summary>
         private Response Route(string method, Uri uri, Dictionary<string, string> headers, byte[] body)
         {
+            if (DropRequests > 0)
+            {
+                DropRequests--;
+                return null;
+            }
             var query = ParseQuery(uri.Query);
             string[] path = uri.AbsolutePath.Trim('/').Split('/');
 

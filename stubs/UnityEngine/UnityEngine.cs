@@ -8,6 +8,7 @@ namespace UnityEngine
     using System.IO;
     using System.Net.Http;
     using System.Text;
+    using System.Threading;
     using System.Threading.Tasks;
 
     public class Debug
@@ -148,11 +149,13 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// One HTTP request, started by the constructor: a GET, or a POST of the form's body.
+    /// One HTTP request, started by the constructor: a GET, or a POST of the form's body. Dispose
+    /// cancels it if it is still running.
     /// </summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         private static readonly HttpClient client = new HttpClient();
+        private readonly CancellationTokenSource cancel = new CancellationTokenSource();
 
         private volatile bool done;
         private volatile string failure;
@@ -171,13 +174,13 @@ namespace UnityEngine
                     HttpResponseMessage response;
                     if (form == null)
                     {
-                        response = await client.GetAsync(url);
+                        response = await client.GetAsync(url, cancel.Token);
                     }
                     else
                     {
                         var content = new ByteArrayContent(form.data);
                         content.Headers.TryAddWithoutValidation("Content-Type", form.headers["Content-Type"]);
-                        response = await client.PostAsync(url, content);
+                        response = await client.PostAsync(url, content, cancel.Token);
                     }
                     responseBytes = await response.Content.ReadAsByteArrayAsync();
                     if (!response.IsSuccessStatusCode)
@@ -196,6 +199,11 @@ namespace UnityEngine
         public bool isDone
         {
             get { return done; }
+        }
+
+        public void Dispose()
+        {
+            cancel.Cancel();
         }
 
         /// <summary>

@@ -278,6 +278,7 @@ namespace CaldaNix.Internal
         {
           OrangeLog.Debug(string.Format("Failed to authenticate with Toast. error : {0}",
             wwwAuth.error));
+          wwwAuth.Dispose();
           OnRequestLogin(handle, null, new OrangeResult(ErrorCode.AUTH_FAILED));
           // Every exit reports through OnRequestLogin, so loginState is always released from
           // STATE_WAIT.
@@ -287,6 +288,7 @@ namespace CaldaNix.Internal
         {
           OrangeLog.Debug("Toast auth response received.");
           var toastAccessToken = ExtractToastAuthToken(wwwAuth.text);
+          wwwAuth.Dispose();
           if (toastAccessToken != null)
           {
             // On success this coroutine hands off to RequestToastLogin, which reports the result.
@@ -305,6 +307,7 @@ namespace CaldaNix.Internal
       else
       {
         OrangeLog.Error("Request timeout");
+        wwwAuth.Dispose();
         OnRequestLogin(handle, null, new OrangeResult(ErrorCode.COMM_CONNECTIONTIMEOUT));
         yield break;
       }
@@ -405,20 +408,28 @@ namespace CaldaNix.Internal
       }
 
       // The callback is removed only after it runs. A callback that starts another init sees
-      // initState still in STATE_WAIT, because the reset happens afterwards.
+      // initState still in STATE_WAIT, because the reset happens afterwards. A duplicate call's
+      // CLIENT_IN_PROGRESS leaves the pending init in STATE_WAIT.
       var del = CallbackHandler.GetCallback(handle) as OrangeDelegate;
       if (del != null)
       {
         del(result);
         CallbackHandler.RemoveCallback(handle);
       }
-      initState = ProcessStatus.STATE_COMPLETED;
+      if (result.Code != ErrorCode.CLIENT_IN_PROGRESS)
+      {
+        initState = ProcessStatus.STATE_COMPLETED;
+      }
     }
 
     private void OnLogin(long handle, OrangeResult result)
     {
-      // The state is cleared before the callback so the callback can start a new login.
-      loginState = ProcessStatus.STATE_COMPLETED;
+      // The state is cleared before the callback so the callback can start a new login. A
+      // duplicate call's CLIENT_IN_PROGRESS leaves the pending login in STATE_WAIT.
+      if (result.Code != ErrorCode.CLIENT_IN_PROGRESS)
+      {
+        loginState = ProcessStatus.STATE_COMPLETED;
+      }
 
       if (result.IsSuccess())
       {

@@ -66,9 +66,8 @@ namespace CaldaNix.Internal
 			int month = Convert.ToInt32(birthDate.Substring(4, 2));
 			int day   = Convert.ToInt32(birthDate.Substring(6, 2));
 			
-			// Only a lower bound on year and upper bounds on month and day are checked. "19990000"
-			// passes this test.
-			if (year < 1900 || month > 12 || day > 31)
+			// Year runs from 1900 to this year, month from 1 to 12 and day from 1 to the month's last.
+			if (year < 1900 || year > DateTime.Today.Year || month < 1 || month > 12 || day < 1 || day > DateTime.DaysInMonth(year, month))
 			{
 				OrangeLog.Warn("Birth date is invalid");
 				OnModifyAge(handle, new OrangeResult(ErrorCode.INVALID_PARAM, "Birth date is invalid."));
@@ -275,10 +274,12 @@ namespace CaldaNix.Internal
 				OrangeLog.Debug("Photo upload URI = " + LaunchingInfo.PhotoServerURL, this);
 				
 				WWW www = new WWW(uri, postForm);
-				// Unlike the other requests, this loop has no time limit and ends only on
-				// completion or a transport error.
-				while (!www.isDone && www.error == null)
+				// Like the other requests, this loop ends on completion, a transport error or
+				// RequestTimeout of frame time.
+				float waitTime = 0.0f;
+				while (!www.isDone && www.error == null && waitTime < OrangeGameInfo.RequestTimeout)
 				{
+					waitTime += Time.deltaTime;
 					yield return null;
 				}
 				
@@ -296,6 +297,7 @@ namespace CaldaNix.Internal
 					OrangeLog.Error(String.Format("Request timeout({0})", handle));
 					result = new OrangeResult(ErrorCode.TIMEOUT);
 				}
+				www.Dispose();
 			}
 			
 			OnUploadProfilePhoto(handle, result);

@@ -177,6 +177,7 @@ namespace CaldaNix.Internal
 				OrangeLog.Error(String.Format("Request timeout({0})", handle));
 				result = new OrangeResult(ErrorCode.TIMEOUT);
 			}
+			www.Dispose();
 			
 			OnDownloadProfilePhoto(handle, photo, result);
 		}

@@ -96,16 +96,15 @@ namespace CaldaNix.Internal
 
       for (int i = 0; i < 8; ++i)
       {
-        id |= (long)bytes[i];
-        // The shift follows each OR, so each value ends with a zero low byte and the first GUID
-        // byte is pushed out of the top.
+        // The shift comes before each OR, so all eight bytes are kept.
         id <<= 8;
+        id |= (long)bytes[i];
       }
 
       for (int i = 8; i < 16; ++i)
       {
-        id2 |= (long)bytes[i];
         id2 <<= 8;
+        id2 |= (long)bytes[i];
       }
 
       id ^= id2;

@@ -132,7 +132,7 @@ namespace CaldaNix.Internal.Network
                 stream.Close();
             }
 
-            if (null != client && client.Connected)
+            if (null != client)
             {
                 client.Close();
             }

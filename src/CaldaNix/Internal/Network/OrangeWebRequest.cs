@@ -35,9 +35,6 @@ namespace CaldaNix.Internal.Network
 
         public OrangeWebRequest(string method, Uri uri)
         {
-            // Each new request signals the event, which lets one waiting worker proceed.
-            resetEvent.Set();
-
             this.response = new OrangeWebResponse();
 
             this.method = method.ToUpper();

@@ -1065,7 +1065,7 @@ internal class Message
 
     req.Save(reqWriter);
 
-    return reqStream.GetBuffer();
+    return reqStream.ToArray();
   }
 
   /// <summary>
