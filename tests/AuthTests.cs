@@ -150,10 +150,7 @@ public class AuthTests
         Thread.Sleep(200);
         Assert.Equal(before, Sdk.Server.Heartbeats);
         Sdk.Frames(2, 1f);
-        for (int i = 0; i < 100 && Sdk.Server.Heartbeats == before; i++)
-        {
-            Thread.Sleep(20);
-        }
+        Sdk.WaitWhile(() => Sdk.Server.Heartbeats == before);
         Assert.Equal(before + 1, Sdk.Server.Heartbeats);
 
         Assert.True(Sdk.Call(auth.Logout).IsSuccess());

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using Talvovik;
 using Talvovik.Component;
 using UnityEngine;
@@ -75,23 +74,14 @@ public class ProfileTests
         OrangeResult stalled = null;
         profile.LoadDetailProfile(0, (answer, info) => stalled = answer);
         Sdk.Frames(1, 0.001f);
-        for (int i = 0; i < 100 && Sdk.Server.DropRequests > 0; i++)
-        {
-            Thread.Sleep(20);
-        }
+        Sdk.WaitWhile(() => Sdk.Server.DropRequests > 0);
         player.ModifyStatusMessage("Later", answer => { });
         Sdk.Frames(1, 0.001f);
-        for (int i = 0; i < 100 && Sdk.Server.GetMember(auth.MemberNo).TodayWord == "Busy"; i++)
-        {
-            Thread.Sleep(20);
-        }
+        Sdk.WaitWhile(() => Sdk.Server.GetMember(auth.MemberNo).TodayWord == "Busy");
         Assert.Equal("Busy", Sdk.Server.GetMember(auth.MemberNo).TodayWord);
         Sdk.Frames(6, 1f);
         Assert.Equal(ErrorCode.TIMEOUT, stalled.Code);
-        for (int i = 0; i < 100 && Sdk.Server.GetMember(auth.MemberNo).TodayWord == "Busy"; i++)
-        {
-            Thread.Sleep(20);
-        }
+        Sdk.WaitWhile(() => Sdk.Server.GetMember(auth.MemberNo).TodayWord == "Busy");
         Assert.Equal("Later", Sdk.Server.GetMember(auth.MemberNo).TodayWord);
     }
 

@@ -41,6 +41,17 @@ static class Sdk
     }
 
     /// <summary>
+    /// Sleeps while the condition holds, for two seconds at most: for what other threads do.
+    /// </summary>
+    public static void WaitWhile(Func<bool> condition)
+    {
+        for (int i = 0; i < 100 && condition(); i++)
+        {
+            Thread.Sleep(20);
+        }
+    }
+
+    /// <summary>
     /// Runs short frames until the call answers, or fails after ten seconds.
     /// </summary>
     public static T Call<T>(Action<Action<T>> start) where T : class
