@@ -38,7 +38,7 @@ public sealed class AnsGetProfileOnlineList : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveMessage(stream, header);
 
@@ -77,9 +77,7 @@ public sealed class AnsGetProfileOnlineList : IMessage
     Int32 cnt1 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
     for (int i = 0; i < cnt1; i++)
     {
-      long val;
-      val = Serializer.LoadLong(stream);
-      memberNoList.Add(val);
+      memberNoList.Add(Serializer.LoadLong(stream));
     }
 
     profileMap.Clear();
@@ -87,11 +85,9 @@ public sealed class AnsGetProfileOnlineList : IMessage
     Int32 cnt2 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
     for (int i = 0; i < cnt2; i++)
     {
-      long key;
-      key = Serializer.LoadLong(stream);
+      long key = Serializer.LoadLong(stream);
 
-      ProfileOnline val;
-      val = new ProfileOnline();
+      ProfileOnline val = new ProfileOnline();
       Serializer.LoadMessage(stream, val);
 
       // Dictionary.Add throws ArgumentException if the stream repeats a key. Loading stops there,
@@ -144,7 +140,7 @@ public sealed class AnsHeader : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveLong(stream, transactionId);
     Serializer.SaveInt(stream, status);
@@ -203,7 +199,7 @@ public sealed class AnsNeoGuestLogin : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveMessage(stream, header);
     Serializer.SaveMessage(stream, memberData);
@@ -262,7 +258,7 @@ public sealed class AnsSetBirthDate : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveMessage(stream, header);
     Serializer.SaveInt(stream, age);
@@ -311,7 +307,7 @@ public sealed class AnsSetGender : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveMessage(stream, header);
   }
@@ -358,7 +354,7 @@ public sealed class AnsSetNickname : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveMessage(stream, header);
   }
@@ -405,7 +401,7 @@ public sealed class AnsSetTodayWord : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveMessage(stream, header);
   }
@@ -457,7 +453,7 @@ public sealed class AnsToastGuestLogin : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveMessage(stream, header);
     Serializer.SaveMessage(stream, memberData);
@@ -522,7 +518,7 @@ public sealed class AnsToastLoginByOAuth : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveMessage(stream, header);
     Serializer.SaveMessage(stream, memberData);
@@ -580,7 +576,7 @@ public sealed class AnsToastLogout : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveMessage(stream, header);
     Serializer.SaveString(stream, returnMessage, "utf-8");
@@ -633,16 +629,16 @@ internal class AuthMessage : Message
   /// </summary>
   void SetOAuthData<T>(ref T oauthData, string appId, string appSecret, string token)
   {
-    if (oauthData.GetType() == typeof(CaldaNix.Internal.Protocol.NeoLoginReqOAuthData))
+    if (oauthData.GetType() == typeof(NeoLoginReqOAuthData))
     {
-      var data = oauthData as CaldaNix.Internal.Protocol.NeoLoginReqOAuthData;
+      var data = oauthData as NeoLoginReqOAuthData;
       data.consumerKey = appId;
       data.consumerKeySecret = appSecret;
       data.token = token;
     }
-    else if (oauthData.GetType() == typeof(CaldaNix.Internal.Protocol.ToastLoginReqOAuthData))
+    else if (oauthData.GetType() == typeof(ToastLoginReqOAuthData))
     {
-      var data = oauthData as CaldaNix.Internal.Protocol.ToastLoginReqOAuthData;
+      var data = oauthData as ToastLoginReqOAuthData;
       data.consumerKey = appId;
       data.consumerKeySecret = appSecret;
       data.token = token;
@@ -655,9 +651,9 @@ internal class AuthMessage : Message
   /// </summary>
   void SetBiData<T>(ref T biData)
   {
-    if (biData.GetType() == typeof(CaldaNix.Internal.Protocol.NeoLoginReqBiData))
+    if (biData.GetType() == typeof(NeoLoginReqBiData))
     {
-      var data = biData as CaldaNix.Internal.Protocol.NeoLoginReqBiData;
+      var data = biData as NeoLoginReqBiData;
       data.clientIP = OrangeGameInfo.LocalIpAddress;
       data.countryCode = OrangeGameInfo.CountryCode;
       data.gameClientVersion = OrangeGameInfo.GameVersion;
@@ -665,9 +661,9 @@ internal class AuthMessage : Message
       data.marketCode = OrangeGameInfo.MarketCode;
       data.gameUUID = OrangeGameInfo.ClientUdid;
     }
-    else if (biData.GetType() == typeof(CaldaNix.Internal.Protocol.ToastLoginReqBiData))
+    else if (biData.GetType() == typeof(ToastLoginReqBiData))
     {
-      var data = biData as CaldaNix.Internal.Protocol.ToastLoginReqBiData;
+      var data = biData as ToastLoginReqBiData;
       data.clientIP = OrangeGameInfo.LocalIpAddress;
       data.countryCode = OrangeGameInfo.CountryCode;
       data.gameClientVersion = OrangeGameInfo.GameVersion;
@@ -679,12 +675,12 @@ internal class AuthMessage : Message
 
   public byte[] MakeReqNeoGuestLogin(string serviceDomain, string clientId, string clientUuid)
   {
-    var req = new CaldaNix.Internal.Protocol.ReqNeoGuestLogin();
+    var req = new ReqNeoGuestLogin();
 
     // The header is filled before the body fields. It picks up the transaction ID that the reply
     // check later compares against.
     SetReqHeader(ref req.header);
-    SetBiData<CaldaNix.Internal.Protocol.NeoLoginReqBiData>(ref req.biData);
+    SetBiData<NeoLoginReqBiData>(ref req.biData);
 
     req.serviceDomain = serviceDomain;
     req.clientID = clientId;
@@ -702,7 +698,7 @@ internal class AuthMessage : Message
   public OrangeResult CheckAnsNeoGuestLogin(byte[] resBytes, ref long memberNo,
                                              ref string nickname, ref string photoURL, ref string thumbnailURL, ref string token)
   {
-    var res = Deserialize<CaldaNix.Internal.Protocol.AnsNeoGuestLogin>(resBytes);
+    var res = Deserialize<AnsNeoGuestLogin>(resBytes);
     var result = CheckServerResponse(res.header);
     if (result.IsSuccess())
     {
@@ -718,10 +714,10 @@ internal class AuthMessage : Message
 
   public byte[] MakeReqToastGuestLogin(string serviceDomain, string clientId, string oAuthProvider, string clientUuid)
   {
-    var req = new CaldaNix.Internal.Protocol.ReqToastGuestLogin();
+    var req = new ReqToastGuestLogin();
 
     SetReqHeader(ref req.header);
-    SetBiData<CaldaNix.Internal.Protocol.ToastLoginReqBiData>(ref req.biData);
+    SetBiData<ToastLoginReqBiData>(ref req.biData);
 
     req.serviceDomain = serviceDomain;
     req.clientID = clientId;
@@ -736,7 +732,7 @@ internal class AuthMessage : Message
   public OrangeResult CheckAnsToastGuestLogin(byte[] resBytes, ref long memberNo,
                                                ref string nickname, ref string photoURL, ref string thumbnailURL, ref string token)
   {
-    var res = Deserialize<CaldaNix.Internal.Protocol.AnsToastGuestLogin>(resBytes);
+    var res = Deserialize<AnsToastGuestLogin>(resBytes);
     var result = CheckServerResponse(res.header);
     if (result.IsSuccess())
     {
@@ -753,11 +749,11 @@ internal class AuthMessage : Message
   public byte[] MakeReqToastLogin(string appId, string appSecret, string oAuthAccessToken, string serviceDomain, string clientId, string oAuthProvider)
   {
     // Only the OAuth login sets OAuth data. The guest login requests carry bi data alone.
-    var req = new CaldaNix.Internal.Protocol.ReqToastLoginByOAuth();
+    var req = new ReqToastLoginByOAuth();
 
     SetReqHeader(ref req.header);
-    SetOAuthData<CaldaNix.Internal.Protocol.ToastLoginReqOAuthData>(ref req.oAuthData, appId, appSecret, oAuthAccessToken);
-    SetBiData<CaldaNix.Internal.Protocol.ToastLoginReqBiData>(ref req.biData);
+    SetOAuthData<ToastLoginReqOAuthData>(ref req.oAuthData, appId, appSecret, oAuthAccessToken);
+    SetBiData<ToastLoginReqBiData>(ref req.biData);
 
     req.serviceDomain = serviceDomain;
     req.clientID = clientId;
@@ -774,7 +770,7 @@ internal class AuthMessage : Message
   public OrangeResult CheckAnsToastLogin(byte[] resBytes, ref long memberNo,
                                           ref string nickname, ref string photoURL, ref string thumbnailURL, ref string token)
   {
-    var res = Deserialize<CaldaNix.Internal.Protocol.AnsToastLoginByOAuth>(resBytes);
+    var res = Deserialize<AnsToastLoginByOAuth>(resBytes);
     var result = CheckServerResponse(res.header);
     if (result.IsSuccess())
     {
@@ -790,10 +786,10 @@ internal class AuthMessage : Message
 
   public byte[] MakeReqToastLogout(string serviceDomain, string clientId, string token)
   {
-    var req = new CaldaNix.Internal.Protocol.ReqToastLogout();
+    var req = new ReqToastLogout();
 
     SetReqHeader(ref req.header);
-    SetBiData<CaldaNix.Internal.Protocol.ToastLoginReqBiData>(ref req.biData);
+    SetBiData<ToastLoginReqBiData>(ref req.biData);
 
     req.serviceDomain = serviceDomain;
     req.clientID = clientId;
@@ -807,10 +803,8 @@ internal class AuthMessage : Message
   /// </summary>
   public OrangeResult CheckAnsToastLogout(byte[] resBytes)
   {
-    var res = Deserialize<CaldaNix.Internal.Protocol.AnsToastLogout>(resBytes);
-    var result = CheckServerResponse(res.header);
-
-    return result;
+    var res = Deserialize<AnsToastLogout>(resBytes);
+    return CheckServerResponse(res.header);
   }
 }
 }
@@ -832,7 +826,7 @@ internal class HeartbeatMessage : Message
 
   public byte[] MakeReqHeartbeat(int osType, string gameVersion, string sdkVersion)
   {
-    var req = new CaldaNix.Internal.Protocol.ReqHeartBeat2();
+    var req = new ReqHeartBeat2();
 
     SetReqHeader(ref req.header);
     // The device and version details go as a JSON string here rather than as a bi data block.
@@ -867,7 +861,7 @@ public sealed class IdpInfo : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveString(stream, idpCode, "utf-8");
     Serializer.SaveString(stream, idpId, "utf-8");
@@ -917,7 +911,7 @@ internal class LaunchingMessage : Message
 
   public byte[] MakeReqLoadLaunchingInfo(string reqInfo)
   {
-    var req = new CaldaNix.Internal.Protocol.ReqGetLaunchingInfo();
+    var req = new ReqGetLaunchingInfo();
 
     req.transactionId = TransactionId;
     req.reqInfo = reqInfo;
@@ -927,7 +921,7 @@ internal class LaunchingMessage : Message
 
   public OrangeResult CheckAnsLoadLaunchingInfo(byte[] resBytes, ref string response)
   {
-    var res = Deserialize<CaldaNix.Internal.Protocol.AnsGetLaunchingInfo>(resBytes);
+    var res = Deserialize<AnsGetLaunchingInfo>(resBytes);
     // Only the transaction ID is checked here, as this reply has no status field to test. Any
     // matching reply counts as success.
     if (TransactionId != res.transactionId)
@@ -988,27 +982,26 @@ internal class Message
     DateTime now = DateTime.Now;
     TimeSpan offset = currTZ.GetUtcOffset(now);
 
-    var tmp = offset.ToString().Split(':');
+    var parts = offset.ToString().Split(':');
     string hour = "+00";
     string min = "00";
 
     // If the string does not split into at least three parts, the result falls back to
     // "UTC+00:00".
-    if (tmp.Length > 2)
+    if (parts.Length > 2)
     {
       // A two-character hour has no sign and so is positive, which is why "+" is added. A
       // three-character hour already starts with "-".
-      if (tmp[0].Length == 2)
-        hour = "+" + tmp[0];
-      else if (tmp[0].Length == 3)
-        hour = tmp[0];
-      if (tmp[1].Length == 2)
-        min = tmp[1];
+      if (parts[0].Length == 2)
+        hour = "+" + parts[0];
+      else if (parts[0].Length == 3)
+        hour = parts[0];
+      if (parts[1].Length == 2)
+        min = parts[1];
 
     }
 
-    var formatString = "UTC{0}:{1}";
-    return String.Format(formatString, hour, min);
+    return String.Format("UTC{0}:{1}", hour, min);
   }
 
   string GetTimeZoneJSONFormat()
@@ -1021,7 +1014,7 @@ internal class Message
   /// The version is fixed at 1.3, protocol 2, and authTicket is always empty. Every request that
   /// calls this carries the same transaction ID that CheckServerResponse later expects.
   /// </summary>
-  protected void SetReqHeader(ref CaldaNix.Internal.Protocol.ReqHeader req)
+  protected void SetReqHeader(ref ReqHeader req)
   {
     req.verMajor = 1;
     req.verMinor = 3;
@@ -1039,7 +1032,7 @@ internal class Message
   /// reported as TRANSACTION_ID_NOT_MATCH, whatever its status. A nonzero status is passed on to
   /// the caller inside the result.
   /// </summary>
-  protected OrangeResult CheckServerResponse(CaldaNix.Internal.Protocol.AnsHeader ans)
+  protected OrangeResult CheckServerResponse(AnsHeader ans)
   {
     if (TransactionId != ans.transactionId)
     {
@@ -1106,7 +1099,7 @@ public sealed class NeoLoginAnsMemberData : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveLong(stream, memberNo);
     Serializer.SaveString(stream, nickname, "utf-8");
@@ -1164,7 +1157,7 @@ public sealed class NeoLoginReqBiData : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveString(stream, gameClientVersion, "utf-8");
     Serializer.SaveString(stream, marketCode, "utf-8");
@@ -1223,7 +1216,7 @@ public sealed class NeoLoginReqOAuthData : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveString(stream, consumerKey, "utf-8");
     Serializer.SaveString(stream, consumerKeySecret, "utf-8");
@@ -1273,7 +1266,7 @@ internal class PlayerMessage : Message
 
   public byte[] MakeReqModifyNickname(string nickname)
   {
-    var req = new CaldaNix.Internal.Protocol.ReqSetNickname();
+    var req = new ReqSetNickname();
 
     SetReqHeader(ref req.header);
     req.nickname = nickname;
@@ -1283,7 +1276,7 @@ internal class PlayerMessage : Message
 
   public OrangeResult CheckAnsModifyNickname(byte[] resBytes)
   {
-    var res = Deserialize<CaldaNix.Internal.Protocol.AnsSetNickname>(resBytes);
+    var res = Deserialize<AnsSetNickname>(resBytes);
     return CheckServerResponse(res.header);
   }
 
@@ -1292,7 +1285,7 @@ internal class PlayerMessage : Message
   /// </summary>
   public byte[] MakeReqModifyAge(string birthDate)
   {
-    var req = new CaldaNix.Internal.Protocol.ReqSetBirthDate();
+    var req = new ReqSetBirthDate();
 
     SetReqHeader(ref req.header);
     req.birthDate = birthDate;
@@ -1305,7 +1298,7 @@ internal class PlayerMessage : Message
   /// </summary>
   public OrangeResult CheckAnsModifyAge(byte[] resBytes, ref int age)
   {
-    var res = Deserialize<CaldaNix.Internal.Protocol.AnsSetBirthDate>(resBytes);
+    var res = Deserialize<AnsSetBirthDate>(resBytes);
     var result = CheckServerResponse(res.header);
     if (result.IsSuccess())
     {
@@ -1320,7 +1313,7 @@ internal class PlayerMessage : Message
   /// </summary>
   public byte[] MakeReqModifyGender(Talvovik.GenderType gender)
   {
-    var req = new CaldaNix.Internal.Protocol.ReqSetGender();
+    var req = new ReqSetGender();
 
     SetReqHeader(ref req.header);
     req.gender = gender.ToString();
@@ -1330,13 +1323,13 @@ internal class PlayerMessage : Message
 
   public OrangeResult CheckAnsModifyGender(byte[] resBytes)
   {
-    var res = Deserialize<CaldaNix.Internal.Protocol.AnsSetGender>(resBytes);
+    var res = Deserialize<AnsSetGender>(resBytes);
     return CheckServerResponse(res.header);
   }
 
   public byte[] MakeReqModifyStatusMessage(string statusMessage)
   {
-    var req = new CaldaNix.Internal.Protocol.ReqSetTodayWord();
+    var req = new ReqSetTodayWord();
 
     SetReqHeader(ref req.header);
     req.todayWord = statusMessage;
@@ -1346,7 +1339,7 @@ internal class PlayerMessage : Message
 
   public OrangeResult CheckAnsModifyStatusMessage(byte[] resBytes)
   {
-    var res = Deserialize<CaldaNix.Internal.Protocol.AnsSetTodayWord>(resBytes);
+    var res = Deserialize<AnsSetTodayWord>(resBytes);
     return CheckServerResponse(res.header);
   }
 }
@@ -1373,7 +1366,7 @@ public sealed class Profile : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveLong(stream, memberNo);
     Serializer.SaveString(stream, nickname, "utf-8");
@@ -1424,7 +1417,7 @@ internal class ProfileMessage : Message
 
   public byte[] MakeReqLoadProfile(List<long> memberNoList)
   {
-    var req = new CaldaNix.Internal.Protocol.ReqGetProfileOnlineList();
+    var req = new ReqGetProfileOnlineList();
 
     SetReqHeader(ref req.header);
     req.memberNoList.AddRange(memberNoList);
@@ -1438,7 +1431,7 @@ internal class ProfileMessage : Message
   /// </summary>
   public OrangeResult CheckAnsLoadProfile(byte[] resBytes, ref Dictionary<long, Talvovik.ProfileInfo> profileDic)
   {
-    var res = Deserialize<CaldaNix.Internal.Protocol.AnsGetProfileOnlineList>(resBytes);
+    var res = Deserialize<AnsGetProfileOnlineList>(resBytes);
     var result = CheckServerResponse(res.header);
     if (result.IsSuccess())
     {
@@ -1463,7 +1456,7 @@ internal class ProfileMessage : Message
 
   public byte[] MakeReqLoadDetailProfile(long memberNo)
   {
-    var req = new CaldaNix.Internal.Protocol.ReqGetProfileDetail();
+    var req = new ReqGetProfileDetail();
 
     SetReqHeader(ref req.header);
     req.memberNo = memberNo;
@@ -1476,7 +1469,7 @@ internal class ProfileMessage : Message
   /// </summary>
   public OrangeResult CheckAnsLoadDetailProfile(byte[] resBytes, ref Talvovik.DetailProfileInfo detailProfile)
   {
-    var res = Deserialize<CaldaNix.Internal.Protocol.AnsGetProfileDetail>(resBytes);
+    var res = Deserialize<AnsGetProfileDetail>(resBytes);
     var result = CheckServerResponse(res.header);
     if (result.IsSuccess())
     {
@@ -1527,7 +1520,7 @@ public sealed class ProfileOnline : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveLong(stream, memberNo);
     Serializer.SaveString(stream, nickname, "utf-8");
@@ -1580,7 +1573,7 @@ public sealed class PunishInfo : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveInt(stream, punishType);
   }
@@ -1628,7 +1621,7 @@ public sealed class ReqGetLaunchingInfo : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveLong(stream, transactionId);
     Serializer.SaveString(stream, reqInfo, "utf-8");
@@ -1678,7 +1671,7 @@ public sealed class ReqGetProfileDetail : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveMessage(stream, header);
     Serializer.SaveLong(stream, memberNo);
@@ -1728,7 +1721,7 @@ public sealed class ReqGetProfileOnlineList : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveMessage(stream, header);
     stream.Write(IPAddress.HostToNetworkOrder(memberNoList.Count));
@@ -1794,7 +1787,7 @@ public sealed class ReqHeader : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveInt(stream, verMajor);
     Serializer.SaveInt(stream, verMinor);
@@ -1858,7 +1851,7 @@ public sealed class ReqHeartBeat2 : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveMessage(stream, header);
     Serializer.SaveString(stream, extraDataInfo, "utf-8");
@@ -1913,7 +1906,7 @@ public sealed class ReqNeoGuestLogin : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveMessage(stream, header);
     Serializer.SaveMessage(stream, biData);
@@ -1973,7 +1966,7 @@ public sealed class ReqSetBirthDate : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveMessage(stream, header);
     Serializer.SaveString(stream, birthDate, "utf-8");
@@ -2023,7 +2016,7 @@ public sealed class ReqSetGender : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveMessage(stream, header);
     Serializer.SaveString(stream, gender, "utf-8");
@@ -2073,7 +2066,7 @@ public sealed class ReqSetNickname : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveMessage(stream, header);
     Serializer.SaveString(stream, nickname, "utf-8");
@@ -2123,7 +2116,7 @@ public sealed class ReqSetTodayWord : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveMessage(stream, header);
     Serializer.SaveString(stream, todayWord, "utf-8");
@@ -2179,7 +2172,7 @@ public sealed class ReqToastGuestLogin : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveMessage(stream, header);
     Serializer.SaveMessage(stream, biData);
@@ -2247,7 +2240,7 @@ public sealed class ReqToastLoginByOAuth : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveMessage(stream, header);
     Serializer.SaveMessage(stream, oAuthData);
@@ -2312,7 +2305,7 @@ public sealed class ReqToastLogout : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveMessage(stream, header);
     Serializer.SaveMessage(stream, biData);
@@ -2370,7 +2363,7 @@ public sealed class ToastLoginAnsMemberData : IMessage
   public override void Save(BinaryWriter stream)
   {
     if (bSubMessageFlag == false)
-      stream.Write(IPAddress.HostToNetworkOrder((Int32)nMsgID));
+      stream.Write(IPAddress.HostToNetworkOrder(nMsgID));
 
     Serializer.SaveLong(stream, memberNo);
     Serializer.SaveString(stream, nickname, "utf-8");

@@ -73,26 +73,26 @@ namespace CaldaNix.Internal.Protocol
 		{
 			if( bSubMessageFlag == false )
 			{
-				int MsgID = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				int MsgID = IPAddress.NetworkToHostOrder(stream.ReadInt32());
 				if( nMsgID != MsgID )
 				{
 					throw new XDRException("ToastLoginReqBiData.Load() - Invalid message identifier");
 				}
 			}
-			this.gameClientVersion = (string)Serializer.LoadString(stream, "utf-8");
-			this.marketCode = (string)Serializer.LoadString(stream, "utf-8");
-			this.hspVersion = (string)Serializer.LoadString(stream, "utf-8");
-			this.networkingType = (string)Serializer.LoadString(stream, "utf-8");
-			this.deviceOS = (string)Serializer.LoadString(stream, "utf-8");
-			this.deviceModel = (string)Serializer.LoadString(stream, "utf-8");
-			this.telecom = (string)Serializer.LoadString(stream, "utf-8");
-			this.clientIP = (string)Serializer.LoadString(stream, "utf-8");
-			this.countryCode = (string)Serializer.LoadString(stream, "utf-8");
-			this.osNo = (int)Serializer.LoadInt(stream);
-			this.protocolVersion = (string)Serializer.LoadString(stream, "utf-8");
-			this.deviceIdentifier = (string)Serializer.LoadString(stream, "utf-8");
-			this.gameUUID = (string)Serializer.LoadString(stream, "utf-8");
-			this.reserved = (string)Serializer.LoadString(stream, "utf-8");
+			this.gameClientVersion = Serializer.LoadString(stream, "utf-8");
+			this.marketCode = Serializer.LoadString(stream, "utf-8");
+			this.hspVersion = Serializer.LoadString(stream, "utf-8");
+			this.networkingType = Serializer.LoadString(stream, "utf-8");
+			this.deviceOS = Serializer.LoadString(stream, "utf-8");
+			this.deviceModel = Serializer.LoadString(stream, "utf-8");
+			this.telecom = Serializer.LoadString(stream, "utf-8");
+			this.clientIP = Serializer.LoadString(stream, "utf-8");
+			this.countryCode = Serializer.LoadString(stream, "utf-8");
+			this.osNo = Serializer.LoadInt(stream);
+			this.protocolVersion = Serializer.LoadString(stream, "utf-8");
+			this.deviceIdentifier = Serializer.LoadString(stream, "utf-8");
+			this.gameUUID = Serializer.LoadString(stream, "utf-8");
+			this.reserved = Serializer.LoadString(stream, "utf-8");
 		}
 		public override void SetSubMessageFlag(bool bSubMessageFlag)
 		{

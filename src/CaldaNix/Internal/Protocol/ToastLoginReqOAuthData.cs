@@ -65,25 +65,25 @@ namespace CaldaNix.Internal.Protocol
 		{
 			if( bSubMessageFlag == false )
 			{
-				int MsgID = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				int MsgID = IPAddress.NetworkToHostOrder(stream.ReadInt32());
 				if( nMsgID != MsgID )
 				{
 					throw new XDRException("ToastLoginReqOAuthData.Load() - Invalid message identifier");
 				}
 			}
-			this.version = (int)Serializer.LoadInt(stream);
-			this.verifier = (string)Serializer.LoadString(stream, "utf-8");
-			this.consumerKey = (string)Serializer.LoadString(stream, "utf-8");
-			this.nonce = (string)Serializer.LoadString(stream, "utf-8");
-			this.signatureMethod = (string)Serializer.LoadString(stream, "utf-8");
-			this.signature = (string)Serializer.LoadString(stream, "utf-8");
-			this.token = (string)Serializer.LoadString(stream, "utf-8");
-			this.timestamp = (string)Serializer.LoadString(stream, "utf-8");
-			this.tokenSecret = (string)Serializer.LoadString(stream, "utf-8");
-			this.consumerKeySecret = (string)Serializer.LoadString(stream, "utf-8");
-			this.refreshToken = (string)Serializer.LoadString(stream, "utf-8");
-			this.tokenExpireTime = (long)Serializer.LoadLong(stream);
-			this.reserved = (string)Serializer.LoadString(stream, "utf-8");
+			this.version = Serializer.LoadInt(stream);
+			this.verifier = Serializer.LoadString(stream, "utf-8");
+			this.consumerKey = Serializer.LoadString(stream, "utf-8");
+			this.nonce = Serializer.LoadString(stream, "utf-8");
+			this.signatureMethod = Serializer.LoadString(stream, "utf-8");
+			this.signature = Serializer.LoadString(stream, "utf-8");
+			this.token = Serializer.LoadString(stream, "utf-8");
+			this.timestamp = Serializer.LoadString(stream, "utf-8");
+			this.tokenSecret = Serializer.LoadString(stream, "utf-8");
+			this.consumerKeySecret = Serializer.LoadString(stream, "utf-8");
+			this.refreshToken = Serializer.LoadString(stream, "utf-8");
+			this.tokenExpireTime = Serializer.LoadLong(stream);
+			this.reserved = Serializer.LoadString(stream, "utf-8");
 		}
 		public override void SetSubMessageFlag(bool bSubMessageFlag)
 		{

@@ -46,17 +46,17 @@ namespace CaldaNix.Internal.Protocol
 		{
 			if( bSubMessageFlag == false )
 			{
-				int MsgID = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				int MsgID = IPAddress.NetworkToHostOrder(stream.ReadInt32());
 				if( nMsgID != MsgID )
 				{
 					throw new XDRException("ToastLoginReqOAuthProfile.Load() - Invalid message identifier");
 				}
 			}
-			this.nickname = (string)Serializer.LoadString(stream, "utf-8");
-			this.profileImageURL = (string)Serializer.LoadString(stream, "utf-8");
-			this.userID = (string)Serializer.LoadString(stream, "utf-8");
-			this.hashedTalkUserID = (string)Serializer.LoadString(stream, "utf-8");
-			this.reserved = (string)Serializer.LoadString(stream, "utf-8");
+			this.nickname = Serializer.LoadString(stream, "utf-8");
+			this.profileImageURL = Serializer.LoadString(stream, "utf-8");
+			this.userID = Serializer.LoadString(stream, "utf-8");
+			this.hashedTalkUserID = Serializer.LoadString(stream, "utf-8");
+			this.reserved = Serializer.LoadString(stream, "utf-8");
 		}
 		public override void SetSubMessageFlag(bool bSubMessageFlag)
 		{
