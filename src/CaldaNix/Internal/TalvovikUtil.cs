@@ -98,13 +98,13 @@ namespace CaldaNix.Internal
       {
         // The shift comes before each OR, so all eight bytes are kept.
         id <<= 8;
-        id |= (long)bytes[i];
+        id |= bytes[i];
       }
 
       for (int i = 8; i < 16; ++i)
       {
         id2 <<= 8;
-        id2 |= (long)bytes[i];
+        id2 |= bytes[i];
       }
 
       id ^= id2;

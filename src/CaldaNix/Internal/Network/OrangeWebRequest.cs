@@ -29,7 +29,7 @@ namespace CaldaNix.Internal.Network
         private string method = "GET";
         private string protocol = "HTTP/1.1";
 
-        private readonly byte[] EOL = new byte[] { (byte)13, (byte)10 }; // "\r\n"
+        private readonly byte[] EOL = new byte[] { 13, 10 }; // "\r\n"
         private Dictionary<string, List<string>> headers = new Dictionary<string,List<string>>();
         private int maximumRetryCount = 3;
 

@@ -59,20 +59,20 @@ namespace CaldaNix.Internal.XDR.Translator
 		{
 			if( strValue == null || strValue.Length == 0 )
 			{
-				stream.Write((Int32)0);
+				stream.Write(0);
 			}
 			else
 			{
 				if( encodingType.Length == 0 )
 				{
-					stream.Write(System.Net.IPAddress.HostToNetworkOrder((Int32)(System.Text.Encoding.Default.GetBytes(strValue).Length)));
+					stream.Write(System.Net.IPAddress.HostToNetworkOrder(System.Text.Encoding.Default.GetBytes(strValue).Length));
 					stream.Write(System.Text.Encoding.Default.GetBytes(strValue));
 				}
 				else
 				{
 					// The length counts encoded bytes, not characters: "é" in UTF-8 gives length
 					// 2.
-					stream.Write(System.Net.IPAddress.HostToNetworkOrder((Int32)(System.Text.Encoding.GetEncoding(encodingType).GetBytes(strValue).Length)));
+					stream.Write(System.Net.IPAddress.HostToNetworkOrder(System.Text.Encoding.GetEncoding(encodingType).GetBytes(strValue).Length));
 					stream.Write(System.Text.Encoding.GetEncoding(encodingType).GetBytes(strValue));
 				}
 			}
