@@ -528,9 +528,7 @@ namespace CaldaNix.Internal
         var toastAuthInfo = JsonSerializer.DeserializeJSONToastAuthInfo(
           authData.Substring(startIndex, endIndex - startIndex + 1));
 
-        string resValue;
-        toastAuthInfo.TryGetValue(JsonSerializer.LOGIN_KEY_TOAST_ACCESS_TOKEN, out resValue);
-        accessToken = resValue;
+        toastAuthInfo.TryGetValue(JsonSerializer.LOGIN_KEY_TOAST_ACCESS_TOKEN, out accessToken);
       }
       return accessToken;
     }

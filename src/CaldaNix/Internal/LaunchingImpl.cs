@@ -220,9 +220,7 @@ namespace CaldaNix.Internal
                 _language = "&language=" + language;
             }
 
-            string uri = "/getLaunchingInfos.json?gameNo="+gameNo+"&gameClientVersion="+gameVer+"&platformSdkVersion="+sdkVer+"&osType="+osType+"&osVersion="+osVer+_language+"&udid="+udid;
-            
-            return uri;
+            return "/getLaunchingInfos.json?gameNo="+gameNo+"&gameClientVersion="+gameVer+"&platformSdkVersion="+sdkVer+"&osType="+osType+"&osVersion="+osVer+_language+"&udid="+udid;
         }
     }
 }

@@ -49,7 +49,7 @@ namespace CaldaNix.Internal
         private string token = "";
         private string authTicket = "";
         private string osVer = "1.0";
-        private string clientUuid = "abcdefghij0123456789";
+        private string clientUdid = "abcdefghij0123456789";
         private string marketCode = "";
         private string storeId = "";
         private string countryCode = "ZZ";
@@ -188,11 +188,11 @@ namespace CaldaNix.Internal
         {
             get
             {
-                return Instance.clientUuid;
+                return Instance.clientUdid;
             }
             set
             {
-                Instance.clientUuid = value;
+                Instance.clientUdid = value;
             }
         }
 

@@ -312,10 +312,10 @@ namespace CaldaNix.Internal
 			
 			// The callback is removed only after it has been invoked, and only if it has the
 			// expected delegate type. A handle registered with another type stays registered.
-			OrangeDelegate msd = CallbackHandler.GetCallback(handle) as OrangeDelegate;
-			if (msd != null)
+			OrangeDelegate callback = CallbackHandler.GetCallback(handle) as OrangeDelegate;
+			if (callback != null)
 			{
-				msd(result);
+				callback(result);
 				CallbackHandler.RemoveCallback(handle);
 			}
 		}
@@ -327,10 +327,10 @@ namespace CaldaNix.Internal
 			else
 				OrangeLog.Error("Failed to modify birth date.");
 			
-			OrangeDelegate msd = CallbackHandler.GetCallback(handle) as OrangeDelegate;
-			if (msd != null)
+			OrangeDelegate callback = CallbackHandler.GetCallback(handle) as OrangeDelegate;
+			if (callback != null)
 			{
-				msd(result);
+				callback(result);
 				CallbackHandler.RemoveCallback(handle);
 			}
 		}
@@ -342,10 +342,10 @@ namespace CaldaNix.Internal
 			else
 				OrangeLog.Error("Failed to modify gender.");
 			
-			OrangeDelegate msd = CallbackHandler.GetCallback(handle) as OrangeDelegate;
-			if (msd != null)
+			OrangeDelegate callback = CallbackHandler.GetCallback(handle) as OrangeDelegate;
+			if (callback != null)
 			{
-				msd(result);
+				callback(result);
 				CallbackHandler.RemoveCallback(handle);
 			}
 		}
@@ -357,10 +357,10 @@ namespace CaldaNix.Internal
 			else
 				OrangeLog.Error("Failed to modify status msg.");
 			
-			OrangeDelegate msd = CallbackHandler.GetCallback(handle) as OrangeDelegate;
-			if (msd != null)
+			OrangeDelegate callback = CallbackHandler.GetCallback(handle) as OrangeDelegate;
+			if (callback != null)
 			{
-				msd(result);
+				callback(result);
 				CallbackHandler.RemoveCallback(handle);
 			}
 		}
@@ -372,10 +372,10 @@ namespace CaldaNix.Internal
 			else
 				OrangeLog.Error("Failed to upload photo.");
 			
-			OrangeDelegate msd = CallbackHandler.GetCallback(handle) as OrangeDelegate;
-			if (msd != null)
+			OrangeDelegate callback = CallbackHandler.GetCallback(handle) as OrangeDelegate;
+			if (callback != null)
 			{
-				msd(result);
+				callback(result);
 				CallbackHandler.RemoveCallback(handle);
 			}
 		}

@@ -198,10 +198,10 @@ namespace CaldaNix.Internal
 				OrangeLog.Error("Failed to load profile.");
 			}
 			
-			ProfileDelegate psd = CallbackHandler.GetCallback(handle) as ProfileDelegate;
-			if (psd != null)
+			ProfileDelegate callback = CallbackHandler.GetCallback(handle) as ProfileDelegate;
+			if (callback != null)
 			{
-				psd(result, profileDic);
+				callback(result, profileDic);
 				CallbackHandler.RemoveCallback(handle);
 			}
 		}
@@ -219,10 +219,10 @@ namespace CaldaNix.Internal
 				OrangeLog.Error("Failed to load detail profile.");
 			}
 			
-			DetailProfileDelegate cpd = CallbackHandler.GetCallback(handle) as DetailProfileDelegate;
-			if (cpd != null)
+			DetailProfileDelegate callback = CallbackHandler.GetCallback(handle) as DetailProfileDelegate;
+			if (callback != null)
 			{
-				cpd(result, detailProfile);
+				callback(result, detailProfile);
 				CallbackHandler.RemoveCallback(handle);
 			}
 		}
@@ -234,10 +234,10 @@ namespace CaldaNix.Internal
 			else
 				OrangeLog.Error("Failed to download photo.");
 			
-			PhotoDelegate psd = CallbackHandler.GetCallback(handle) as PhotoDelegate;
-			if (psd != null)
+			PhotoDelegate callback = CallbackHandler.GetCallback(handle) as PhotoDelegate;
+			if (callback != null)
 			{
-				psd(result, photo);
+				callback(result, photo);
 				CallbackHandler.RemoveCallback(handle);
 			}
 		}

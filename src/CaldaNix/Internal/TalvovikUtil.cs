@@ -25,16 +25,16 @@ namespace CaldaNix.Internal
       public void AddQueryString(string key, string value)
       {
         // Only the value is escaped. The key must already be URL-safe.
-        var keyPos = key + "=" + System.Uri.EscapeDataString(value);
+        var keyValue = key + "=" + System.Uri.EscapeDataString(value);
         // UriBuilder.Query returns a leading '?', and setting it adds another one. The leading
         // character is cut off before appending, so "?a=1" plus b becomes "a=1&b=2".
         if (uri.Query != null && uri.Query.Length > 1)
         {
-          uri.Query = uri.Query.Substring(1) + "&" + keyPos;
+          uri.Query = uri.Query.Substring(1) + "&" + keyValue;
         }
         else
         {
-          uri.Query = keyPos;
+          uri.Query = keyValue;
         }
       }
 
