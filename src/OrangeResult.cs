@@ -125,6 +125,6 @@ public class OrangeResult
 	
 	public bool IsSuccess()
 	{
-		return _resultCode == 0;
+		return _resultCode == InternalErrorCode.SUCCESS;
 	}
 }
