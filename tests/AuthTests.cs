@@ -6,7 +6,7 @@ using Talvovik.Component;
 using Xunit;
 
 /// <summary>
-/// Jobs 1 to 8: configure and initialise, launching data, sign-in, heartbeat, logout, session.
+/// Configure and initialise, launching data, sign-in, heartbeat, logout, session.
 /// </summary>
 public class AuthTests
 {

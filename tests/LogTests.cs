@@ -5,7 +5,7 @@ using Talvovik;
 using Xunit;
 
 /// <summary>
-/// Jobs 18 and 19: logging and results.
+/// Logging and results.
 /// </summary>
 public class LogTests
 {
@@ -48,10 +48,10 @@ public class LogTests
         Assert.Equal("", new OrangeResult(999).Message);
         Assert.Equal("", new OrangeResult(OrangeErrorCode.NETWORK_ERROR).Message);
 
-        var refused = new OrangeResult(OrangeResult.InternalErrorCode.SERVER_RESPONSE_FAILURE, null, 1005);
+        var refused = new OrangeResult(OrangeResult.InternalErrorCode.SERVER_RESPONSE_FAILURE, null, ErrorCode.DETAIL_USER_PUNISHED);
         Assert.Equal("Server error occurred", refused.Message);
-        Assert.Equal(1005, refused.DetailCode);
-        var success = new OrangeResult(0, "own text", 42);
+        Assert.Equal(ErrorCode.DETAIL_USER_PUNISHED, refused.DetailCode);
+        var success = new OrangeResult(ErrorCode.SUCCESS, "own text", 42);
         Assert.Equal("own text", success.Message);
         Assert.True(success.IsSuccess());
     }

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 15 to 17: other members' profiles and photos.
+/// Other members' profiles and photos.
 /// </summary>
 public class ProfileTests
 {
